@@ -1,0 +1,17 @@
+using System;
+using EdsdkLib;
+
+namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
+{
+    /// <summary>
+    /// Carries an ISO value to be applied to the camera's live view.
+    /// </summary>
+    public class ApplyIsoSpeedToLiveViewEventArgs : EventArgs
+    {
+        public int _isoValue { get; private set; }
+        public ApplyIsoSpeedToLiveViewEventArgs(int isoValue)
+        {
+            _isoValue = isoValue;
+        }
+    }
+}
