@@ -40,7 +40,7 @@ namespace MultiProjectionAutoAlignment.Utilities
         /// <typeparam name="T">enum型</typeparam>
         /// <param name="id">文字列</param>
         /// <returns>変換結果。変換に失敗した場合はnull</returns>
-        public static T? TryParseUserCommandParameterId<T>(string id) where T : struct, Enum
+        public static T? TryParseUserCommandParameterId<T>(this string id) where T : struct, Enum
         {
             if (string.IsNullOrEmpty(id)) { return null; }
 

@@ -52,12 +52,12 @@ namespace MultiProjectionAutoAlignment.Utilities
         /// <para>Point配列に変換します。</para>
         /// <para>本来OpenCvSharpで行うべき処理。</para>
         /// </summary>
-        /// <param name="points">変換するMatOfPointの配列。</param>
-        public static Point[] MatOfPointToArray(MatOfPoint points)
+        /// <param name="points">変換するMat&lt;Point&gt;の配列。</param>
+        public static Point[] MatOfPointToArray(Mat<Point> points)
         {
             var convertedPoints = new List<Point>();
             // Each point is copied out into a managed array that does not depend on the
-            // MatOfPoint.
+            // Mat<Point>.
             foreach (var point in points)
             {
                 convertedPoints.Add(point);

@@ -8,7 +8,7 @@ namespace MultiProjectionAutoAlignment.Utilities
     /// <summary>
     /// プログレスチャージを行うUltilityクラス
     /// </summary>
-    public class ProgressReport
+    public class ProgressReport : IProgress<int>
     {
         #region private members
 
@@ -67,35 +67,35 @@ namespace MultiProjectionAutoAlignment.Utilities
         /// <summary>
         /// インスタンスを初期化する
         /// </summary>
-        /// <param name="minPercentage">進捗の最小値</param>
-        /// <param name="maxPercentage">進捗の最大値</param>
-        /// <param name="progressInstance">プログレスチャージクラスのインスタンス</param>
-        public ProgressReport(double minPercentage, double maxPercentage, IProgress<int> progressInstance,
+        /// <param name="progressStart">進捗の最小値</param>
+        /// <param name="progressEnd">進捗の最大値</param>
+        /// <param name="progress">プログレスチャージクラスのインスタンス</param>
+        public ProgressReport(double progressStart, double progressEnd, IProgress<int> progress,
             [CallerMemberName] string callerName = "",
             [CallerFilePath] string callerFilePath = "",
             [CallerLineNumber] int callerLine = -1)
         {
-            if (!IsValidPersentage(minPercentage))
+            if (!IsValidPersentage(progressStart))
             {
-                throw new ArgumentOutOfRangeException(nameof(minPercentage));
+                throw new ArgumentOutOfRangeException(nameof(progressStart));
             }
-            if (!IsValidPersentage(maxPercentage))
+            if (!IsValidPersentage(progressEnd))
             {
-                throw new ArgumentOutOfRangeException(nameof(maxPercentage));
+                throw new ArgumentOutOfRangeException(nameof(progressEnd));
             }
-            if (minPercentage > maxPercentage)
+            if (progressStart > progressEnd)
             {
-                throw new ArgumentException("minPercentage > maxPercentage");
+                throw new ArgumentException("progressStart > progressEnd");
             }
 
 
             _logger = LoggerFactory.GetLoggerInstance();
 
-            MinPercentage = minPercentage;
-            MaxPercentage = maxPercentage;
+            MinPercentage = progressStart;
+            MaxPercentage = progressEnd;
             // A null progress instance is reported only after both range checks have passed.
-            ProgressInstance = progressInstance
-                ?? throw new ArgumentNullException(nameof(progressInstance));
+            ProgressInstance = progress
+                ?? throw new ArgumentNullException(nameof(progress));
 
 
             _logger.LogDebug(string.Format(CultureInfo.InvariantCulture, "Create ProgressReport[{0}, {1}]", MinPercentage, MaxPercentage), callerName, callerFilePath, callerLine);
@@ -108,20 +108,20 @@ namespace MultiProjectionAutoAlignment.Utilities
         /// <summary>
         /// サブプログレスレポートを生成する
         /// </summary>
-        /// <param name="minPercentage">進捗の最小値</param>
-        /// <param name="maxPercentage">進捗の最大値</param>
+        /// <param name="progressStart">進捗の最小値</param>
+        /// <param name="progressEnd">進捗の最大値</param>
         /// <returns>生成されたプログレスレポート</returns>
-        public ProgressReport CreateSubProgressReport(double minPercentage,
-            double maxPercentage)
+        public ProgressReport CreateSubProgressReport(double progressStart,
+            double progressEnd)
         {
             // The arguments are percentages of this report's own range. For example, a report
             // spanning 20 to 60 given (50, 100) yields a sub-report spanning 40 to 60. The
             // constructor rejects results outside 0 to 100.
             double subMinPercentage = MinPercentage +
-                (MaxPercentage - MinPercentage) * (minPercentage / 100);
+                (MaxPercentage - MinPercentage) * (progressStart / 100);
 
             double subMaxPercentage = MinPercentage +
-                (MaxPercentage - MinPercentage) * (maxPercentage / 100);
+                (MaxPercentage - MinPercentage) * (progressEnd / 100);
 
             // The sub-report shares the same IProgress, so every level drives one indicator. Its
             // creation log names CreateSubProgressReport as the caller.
@@ -149,6 +149,15 @@ namespace MultiProjectionAutoAlignment.Utilities
             string progressMsg = string.Format(CultureInfo.InvariantCulture, "[progress: {0}] {1}", progress, msg);
             _logger.LogDebug(progressMsg, callerName, callerFilePath, callerLine);
             ProgressInstance.Report(progress);
+        }
+
+        /// <summary>
+        /// <see cref="IProgress{T}"/> として渡された時の進捗報告。<see cref="Update"/> と同じ範囲変換を行う
+        /// </summary>
+        /// <param name="value">現在の進捗値(0～100)</param>
+        public void Report(int value)
+        {
+            Update(value, string.Empty);
         }
 
         /// <summary>

@@ -56,7 +56,7 @@ namespace MultiProjectionAutoAlignment.Views
             "NowPoint",
             typeof(System.Drawing.Point),
             typeof(ImageAction),
-            new PropertyMetadata(null)
+            new PropertyMetadata(default(System.Drawing.Point))
         );
 
     protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)

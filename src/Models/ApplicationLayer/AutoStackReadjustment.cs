@@ -41,7 +41,7 @@ namespace MultiProjectionAutoAlignment.Models.ApplicationLayer
         /// </summary>
         public bool CanExecuteReadjustment()
         {
-            if(_readjustmentManager.IsExistReadjustFile() == false)
+            if(_readjustmentManager.IsExistReadjustStackFile() == false)
             {
                 return false;
             }
@@ -60,7 +60,7 @@ namespace MultiProjectionAutoAlignment.Models.ApplicationLayer
             {
                 //設定ファイルのロード
                 Console.WriteLine("loading setting file");
-                var settings = _readjustmentManager.LoadReadjustFile();
+                var settings = _readjustmentManager.LoadStackReadjustFile();
 
                 //プロジェクターの探索
                 Console.WriteLine("serching projectors");

@@ -1,6 +1,7 @@
 using OpenCvSharp;
 using System.Collections.Generic;
 using System.Drawing;
+using Point = System.Drawing.Point;
 
 namespace MultiProjectionAutoAlignment.Models.DomainLayer
 {

@@ -2,6 +2,7 @@ using MultiProjectionAutoAlignment.Models.InfrastructureLayer;
 using OpenCvSharp;
 using System.Collections.Generic;
 using System.Drawing;
+using Point = System.Drawing.Point;
 
 namespace MultiProjectionAutoAlignment.Models.DomainLayer
 {

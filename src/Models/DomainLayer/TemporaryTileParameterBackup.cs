@@ -90,7 +90,7 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer {
 
             (string Desc, Action<IUserCommand, TemporaryTileBackupParameter> Act)[] commandList = {
                 ("入力信号", (ucmd, param) => UserCommandUtilities.SendSetInputSource(ucmd, param.InputSourceModeTemp)),
-                ("テストパターン", (ucmd, param) => UserCommandUtilities.ForceSendSetTestPattern(ucmd, TestPatternMode.TestPatternOff, doesForceSendActEnable: false)),
+                ("テストパターン", (ucmd, param) => UserCommandUtilities.ForceSendSetTestPattern(ucmd, TestPatternMode.TestPatternOff, wait: false)),
                 ("エッジブレンディング入切", (ucmd, param) => UserCommandUtilities.SendSetEdgeBlendingEnabled(ucmd, param.EdgeBlendTemp)),
                 ("エッジブレンディングの上の幅", (ucmd, param) => UserCommandUtilities.SendSetEdgeBlendTopWidth(ucmd, param.EdgeBlendWidthTopTemp)),
                 ("エッジブレンディングの下の幅", (ucmd, param) => UserCommandUtilities.SendSetEdgeBlendBottomWidth(ucmd, param.EdgeBlendWidthBottomTemp)),

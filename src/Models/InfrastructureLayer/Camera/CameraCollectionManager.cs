@@ -34,6 +34,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
             _cameraCollectionManagerCollection = new ICameraCollectionManager[]
             {
                 new EdsCameraCollectionManager(),
+                new FileCameraCollectionManager(),
             };
         }
 

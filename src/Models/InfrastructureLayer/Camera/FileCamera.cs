@@ -9,7 +9,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
     using System.Threading.Tasks;
     using System.Timers;
     using EdsdkLib;
-    using EdsdkLib.Edsdk;
+    using static EdsdkLib.Edsdk;
     using MultiProjectionAutoAlignment.Logger;
     using MultiProjectionAutoAlignment.Utilities;
     using Timer = System.Timers.Timer;

@@ -1,6 +1,6 @@
 using System;
 using EdsdkLib;
-using EdsdkLib.Edsdk;
+using static EdsdkLib.Edsdk;
 
 namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
 {

@@ -1,0 +1,39 @@
+using System;
+using System.Net;
+
+namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.WebApi
+{
+    /// <summary>
+    /// タイムアウトを指定できる <see cref="WebClient"/> です。
+    /// </summary>
+    public class CustomWebClient : WebClient
+    {
+        /// <summary>
+        /// 要求のタイムアウト (ミリ秒)
+        /// </summary>
+        public int Timeout { get; set; }
+
+        public CustomWebClient()
+        {
+            this.Timeout = 5000;
+        }
+
+        /// <summary>
+        /// 既定のインスタンスを作成します。
+        /// </summary>
+        public static CustomWebClient DefaultInstanceCreator()
+        {
+            return new CustomWebClient();
+        }
+
+        protected override WebRequest GetWebRequest(Uri address)
+        {
+            WebRequest request = base.GetWebRequest(address);
+            if (request != null)
+            {
+                request.Timeout = this.Timeout;
+            }
+            return request;
+        }
+    }
+}
