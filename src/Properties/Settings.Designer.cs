@@ -12,5 +12,41 @@ namespace MultiProjectionAutoAlignment.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("255.255.255.255")]
+        public string DiscoveryAddress {
+            get {
+                return ((string)(this["DiscoveryAddress"]));
+            }
+            set {
+                this["DiscoveryAddress"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("33335")]
+        public int DiscoveryPort {
+            get {
+                return ((int)(this["DiscoveryPort"]));
+            }
+            set {
+                this["DiscoveryPort"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("ColorEngine.exe")]
+        public string ColorEngineFilePath {
+            get {
+                return ((string)(this["ColorEngineFilePath"]));
+            }
+            set {
+                this["ColorEngineFilePath"] = value;
+            }
+        }
     }
 }

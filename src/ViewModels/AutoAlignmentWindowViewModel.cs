@@ -101,7 +101,7 @@ namespace MultiProjectionAutoAlignment.ViewModels
             TileLayouts = Enumerable.Range(1, 4).SelectMany(r => Enumerable.Range(1, 4).Select(c => new TileLayoutRowColumn(r, c)))
                 .Where(b => 1 < b.Row * b.Column).ToArray();
             _selectedTileLayout = TileLayouts.FirstOrDefault(b => b.EqualRowColumn(setting.TileLayoutRow, setting.TileLayoutColumn)) ?? TileLayouts[0];
-            _tileStackCount = Math.Max(1, setting.TileLayoutStack);
+            _tileStackCount = setting.TileLayoutStack;
             _horizontalEdgeBlendWidth = setting.HorizontalEdgeBlendWidth;
             _verticalEdgeBlendWidth = setting.VerticalEdgeBlendWidth;
             TileLayoutNextCommand = new DelegateCommand(() => GoNextIf(CheckTileProjectors(), GoToEdgeBlendWidthPageRequest));
@@ -305,10 +305,15 @@ namespace MultiProjectionAutoAlignment.ViewModels
                 }
             }
 
-            // 電源状態を最新にする。電源が On でないプロジェクターは使用できない。
+            // 電源状態を最新にし、Web API の対応とパネルの解像度を取得する。
+            // 電源が On で Web API に対応していないプロジェクターは使用できない。
             row.Projector.FetchStartupInfo();
             row.Power = row.Projector.UserCommand.SendGetPowerCommand()?.Content;
-            row.IsEnabled = row.Power == PowerStatus.On;
+            if (row.Power == PowerStatus.On)
+            {
+                row.Projector.FetchStartupWebApiInfo();
+            }
+            row.IsEnabled = row.Power == PowerStatus.On && row.Projector.WebApiSupport == true;
         }
 
         private void SetTestPattern(TestPatternMode mode)

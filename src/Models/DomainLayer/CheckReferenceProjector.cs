@@ -15,7 +15,7 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
         /// 基準プロジェクターをテストパターンにして、画面を白で塗りつぶす
         /// </summary>
         /// <param name="referenceProjector">基準プロジェクター</param>
-        public void ShowReferenceProjector(Projector referenceProjector)
+        public void Show(Projector referenceProjector)
         {
             if (referenceProjector == null) { throw new ArgumentNullException(nameof(referenceProjector)); }
             UserCommandUtilities.ForceSendSetTestPattern(referenceProjector.UserCommand, TestPatternMode.RasterHalfWhite, true);
@@ -27,7 +27,7 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
         /// 確認表示をやめる(テストパターンを解除する)
         /// </summary>
         /// <param name="referenceProjector">基準プロジェクター</param>
-        public void Clear(Projector referenceProjector)
+        public void Hide(Projector referenceProjector)
         {
             if (referenceProjector == null) { throw new ArgumentNullException(nameof(referenceProjector)); }
             UserCommandUtilities.SendSetTestPattern(referenceProjector.UserCommand, TestPatternMode.TestPatternOff, false);

@@ -131,23 +131,23 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
             var result_setTop = sender.SendSetEdgeBlendingTopWidthCommand(vertical);
             var result_setBottom = sender.SendSetEdgeBlendingBottomWidthCommand(vertical);
 
-            // Any response other than Succeed counts as rejected for that width.
-            if (result_setLeft != UserCommandResponseCode.Succeed)
+            // Any response other than Ok counts as rejected for that width.
+            if (result_setLeft != UserCommandResponseCode.Ok)
             {
                 return false;
             }
 
-            if (result_setRight != UserCommandResponseCode.Succeed)
+            if (result_setRight != UserCommandResponseCode.Ok)
             {
                 return false;
             }
 
-            if (result_setTop != UserCommandResponseCode.Succeed)
+            if (result_setTop != UserCommandResponseCode.Ok)
             {
                 return false;
             }
 
-            if (result_setBottom != UserCommandResponseCode.Succeed)
+            if (result_setBottom != UserCommandResponseCode.Ok)
             {
                 return false;
             }

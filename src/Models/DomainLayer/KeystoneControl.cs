@@ -109,7 +109,6 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
                         userCommands.SendSetHorizontalKeystoneCommand(0);
                         break;
                     // QuickCornerはプロジェクターメニュー等で切り替えた時だけ。今回ここには来ない想定
-                    case KeystoneMode.QuickCorner:
                     default:
                         break;
                 }

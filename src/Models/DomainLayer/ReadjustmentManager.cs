@@ -493,7 +493,7 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
                 }
 
                 var commandResponse = command.SendSetPowerCommand(true);
-                if (commandResponse != Results.Success)
+                if (commandResponse != UserCommandResponseCode.Ok)
                 {
                     throw new AutoAlignmentException(projector, "★要翻訳★★文言精査★ 通信エラー");
                 }

@@ -4,6 +4,7 @@ using System.Net.NetworkInformation;
 using System.Text;
 
 using MultiProjectionAutoAlignment.Logger;
+using MultiProjectionAutoAlignment.Models.ApplicationLayer;
 
 namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer
 {

@@ -62,7 +62,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer
         {
             // ヘッダ(2) と長さ(2) を読んでから、長さ分と CRC(2) を読む
             return this.SendReceive(packet, received =>
-                received.Count < 4 ? 4 - received.Count : 4 + BitConverter.ToUInt16(received.ToArray(), 2) + 2 - received.Count);
+                received.Count < 4 ? 4 - received.Count : 4 + (received[2] | (received[3] << 8)) + 2 - received.Count);
         }
 
         /// <summary>

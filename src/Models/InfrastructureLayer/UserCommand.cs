@@ -1263,9 +1263,9 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer
         /// </remarks>
         public UserCommandResponseCode SendSetFocusStepDriveCommand(FocusDriveMode mode)
         {
-            // In step drive, the On value is rejected before anything is sent. FormatException is
+            // In step drive, the Stop value is rejected before anything is sent. FormatException is
             // thrown instead of returning a response code.
-            if (mode == FocusDriveMode.On)
+            if (mode == FocusDriveMode.Stop)
             {
                 throw new FormatException("mode");
             }
@@ -1573,7 +1573,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer
         /// <returns>投射デバイスの応答</returns>
         public UserCommandResponseCode SendSetShiftStepDriveCommand(ShiftDriveMode mode)
         {
-            if (mode == ShiftDriveMode.On)
+            if (mode == ShiftDriveMode.Stop)
             {
                 throw new FormatException("mode");
             }
@@ -1706,7 +1706,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer
         /// <returns>投射デバイスの応答</returns>
         public UserCommandResponseCode SendSetZoomStepDriveCommand(ZoomDriveMode mode)
         {
-            if (mode == ZoomDriveMode.On)
+            if (mode == ZoomDriveMode.Stop)
             {
                 throw new FormatException("mode");
             }

@@ -17,14 +17,14 @@ namespace MultiProjectionAutoAlignment.Tests.Support
         private static readonly XNamespace XamlNamespace = "http://schemas.microsoft.com/winfx/2006/xaml";
 
         /// <summary>
-        /// The texts by key; null means every key answers itself.
+        /// The texts by key; null means every key answers itself. A given file must exist.
         /// </summary>
         public IReadOnlyDictionary<string, string> Texts { get; }
 
         public TestLanguageResource(string dictionaryPath = null)
         {
-            dictionaryPath ??= DictionaryPath("en-US");
-            if (File.Exists(dictionaryPath)) Texts = Load(dictionaryPath);
+            if (dictionaryPath != null) Texts = Load(dictionaryPath);
+            else if (File.Exists(DictionaryPath("en-US"))) Texts = Load(DictionaryPath("en-US"));
         }
 
         /// <summary>

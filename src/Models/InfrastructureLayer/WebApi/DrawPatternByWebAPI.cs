@@ -706,9 +706,9 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.WebApi
 		private static string DownloadString(CustomWebClient webClient, IPAddress ipaddress, Uri uri, ILogger logger)
 		{
 			var count = 0;
+			string result;
 			while (true)
 			{
-				string result;
 				try
 				{
 					// The async download runs on a pool thread and is waited on synchronously, so
@@ -762,6 +762,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.WebApi
 		private static string Draw(CustomWebClient webClient, IPAddress ipaddress, Uri uri, string data, ILogger logger)
 		{
 			var count = 0;
+			string result;
 			while (true)
 			{
 				// Headers and encoding are set again on every pass so that each retry sends the
@@ -770,7 +771,6 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.WebApi
 				webClient.Headers[HttpRequestHeader.ContentType] = "application/json";
 				webClient.Encoding = Encoding.UTF8;
 
-				string result;
 				try
 				{
 					result = webClient.UploadString(uri, data);

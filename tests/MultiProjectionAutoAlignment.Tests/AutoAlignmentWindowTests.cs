@@ -1,0 +1,147 @@
+using System;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Threading;
+using MultiProjectionAutoAlignment.Languages;
+using MultiProjectionAutoAlignment.Models.ApplicationLayer;
+using MultiProjectionAutoAlignment.Models.DomainLayer;
+using MultiProjectionAutoAlignment.Models.InfrastructureLayer;
+using MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera;
+using MultiProjectionAutoAlignment.Properties;
+using MultiProjectionAutoAlignment.Tests.Support;
+using MultiProjectionAutoAlignment.ViewModels;
+using MultiProjectionAutoAlignment.ViewModelUtilities;
+using OpenCvSharp;
+using ProjectorStandIn;
+using Xunit;
+
+namespace MultiProjectionAutoAlignment.Tests
+{
+    /// <summary>
+    /// The auto-alignment window's view model, driven as its pages drive it, with stand-in projectors on
+    /// 127.0.10.2 (reference) and 127.0.10.3 and the file camera.
+    /// </summary>
+    public class AutoAlignmentWindowTests
+    {
+        public AutoAlignmentWindowTests()
+        {
+            TestLanguageResource.Install();
+        }
+
+        [Fact]
+        public async Task ReferenceAlignmentFromTheWindowAlignsTheSecondProjectorAndSavesTheStackFile()
+        {
+            using (var reference = StandInProjector.Start(IPAddress.Parse("127.0.10.2")))
+            using (var second = StandInProjector.Start(IPAddress.Parse("127.0.10.3")))
+            using (new EdsdkInitializer())
+            using (var viewModel = new AutoAlignmentWindowViewModel(new ReadjustmentSettingInformation(AutoAlignmentMode.StackFourCorner), new DialogHelper(Dispatcher.CurrentDispatcher)))
+            {
+                // The pictures the run takes: the exposure, then each projector's markers (the second seen 20 px to the right).
+                var directory = new ApplicationPicturesDirectory();
+                string folder = Path.GetDirectoryName(directory.CreateImageFileName(ImageFormat.Jpeg));
+                Array.ForEach(directory.SearchPictures(), File.Delete);
+                string[] pictures = { Picture(folder, "window0.png", false, 0), Picture(folder, "window1.png", true, 0), Picture(folder, "window2.png", true, 20) };
+                try
+                {
+                    viewModel.StackSpecifiedCommand.Execute();
+                    ProjectorInfoForAutoAlignment[] rows = Detect(viewModel, "SA010002", "SA010003");
+                    Array.ForEach(rows, b => b.Checked = true);
+                    viewModel.ReferenceProjector = rows[0];
+                    viewModel.SearchCameraCommand.Execute();
+                    Assert.IsType<FileCamera>(viewModel.CameraSelector.SelectedCamera);
+
+                    await viewModel.ExecuteCommandExecuteAsync();
+                    viewModel.FinishCommand.Execute();
+                }
+                finally
+                {
+                    Array.ForEach(pictures, File.Delete);
+                }
+
+                Assert.Equal("0,0,0,0,0,0,0,0", reference.Values["4CNR"]);
+                int[] keystone = second.Values["4CNR"].Split(',').Select(int.Parse).ToArray();
+                Assert.All(keystone.Where((b, i) => i % 2 == 0), x => Assert.InRange(x, -43, -37));
+                ReadjustmentSettingInformation saved = new ReadjustmentManager().LoadStackReadjustFile();
+                Assert.Equal(AutoAlignmentMode.StackSpecified, saved.AdjustMode);
+                Assert.Equal("SA010002", saved.ReferenceProjector);
+                Assert.Equal(new[] { "SA010002", "SA010003" }, saved.Projectors.Select(b => b.SerialNumber).OrderBy(b => b));
+            }
+        }
+
+        [Fact]
+        public async Task ExecutingWithNoProjectorSelectedWarnsInsteadOfRunning()
+        {
+            using (var viewModel = new AutoAlignmentWindowViewModel(new ReadjustmentSettingInformation(AutoAlignmentMode.StackFourCorner), new DialogHelper(Dispatcher.CurrentDispatcher)))
+            {
+                object warning = null;
+                bool progressShown = false;
+                viewModel.WarningMessageRequest.Raised += (sender, e) => warning = e.Context.Content;
+                viewModel.ProgressWindowRequest.Raised += (sender, e) => progressShown = true;
+                viewModel.StackSpecifiedCommand.Execute();
+
+                await viewModel.ExecuteCommandExecuteAsync();
+
+                Assert.Equal(LanguageResource.Instance.SelectProjectorForStackPageText_NotSelectProjectorWarnMessage, warning);
+                Assert.False(progressShown);
+            }
+        }
+
+        /// <summary>
+        /// Searches the projectors as the page's search button does and waits for the rows of the given serials.
+        /// </summary>
+        private static ProjectorInfoForAutoAlignment[] Detect(AutoAlignmentWindowViewModel viewModel, params string[] serials)
+        {
+            string address = Settings.Default.DiscoveryAddress;
+            Settings.Default.DiscoveryAddress = "127.0.10.255";
+            DetectProjector.Instance.StartService();
+            try
+            {
+                viewModel.DetectProjectorCommand.Execute();
+                for (int i = 0; i < 100; i++)
+                {
+                    ProjectorInfoForAutoAlignment[] rows = serials.Select(s => viewModel.Projectors.ToArray().FirstOrDefault(b => b.Projector.EqualProjectorSerialNumber(s))).ToArray();
+                    if (rows.All(b => b != null && b.IsEnabled))
+                    {
+                        return rows;
+                    }
+                    Thread.Sleep(100);
+                }
+                throw new TimeoutException("stand-ins not detected");
+            }
+            finally
+            {
+                DetectProjector.Instance.StopService();
+                Settings.Default.DiscoveryAddress = address;
+            }
+        }
+
+        /// <summary>
+        /// A camera picture of a projector's screen (1920x1200 panel seen at half size from (160 + shift, 100)):
+        /// grey for the exposure, or the markers the program draws.
+        /// </summary>
+        private static string Picture(string folder, string name, bool markers, int shift)
+        {
+            using (var panel = new Mat(1200, 1920, MatType.CV_8UC1, Scalar.All(markers ? 0 : 180)))
+            using (var toCamera = Cv2.GetAffineTransform(new[] { new Point2f(0, 0), new Point2f(1920, 0), new Point2f(0, 1200) },
+                new[] { new Point2f(160 + shift, 100), new Point2f(1120 + shift, 100), new Point2f(160 + shift, 700) }))
+            using (var picture = new Mat())
+            {
+                if (markers)
+                {
+                    foreach (System.Drawing.Rectangle b in CalcHomographyByMarker.GetMarkerRectangles(new System.Drawing.Size(1920, 1200)).ToArray())
+                    {
+                        Cv2.Rectangle(panel, new Rect(b.X, b.Y, b.Width, b.Height), Scalar.All(255), -1);
+                    }
+                }
+                Cv2.WarpAffine(panel, picture, toCamera, new Size(1280, 800));
+                string path = Path.Combine(folder, name);
+                Cv2.ImWrite(path, picture);
+                return path;
+            }
+        }
+    }
+}

@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Net;
+using MultiProjectionAutoAlignment.Models.ApplicationLayer;
+using MultiProjectionAutoAlignment.Models.DomainLayer;
+using MultiProjectionAutoAlignment.Models.InfrastructureLayer;
+using MultiProjectionAutoAlignment.MVVMUtilities;
+using MultiProjectionAutoAlignment.Tests.Support;
+using MultiProjectionAutoAlignment.ViewModels;
+using MultiProjectionAutoAlignment.ViewModelUtilities;
+using ProjectorStandIn;
+using Xunit;
+
+namespace MultiProjectionAutoAlignment.Tests
+{
+    /// <summary>
+    /// Two stand-in projectors on 127.0.9.2 and 127.0.9.3, shared by the tests of this class.
+    /// </summary>
+    public sealed class ControllerStandIns : IDisposable
+    {
+        public StandInProjector[] StandIns { get; } = { StandInProjector.Start(IPAddress.Parse("127.0.9.2")), StandInProjector.Start(IPAddress.Parse("127.0.9.3")) };
+
+        public void Dispose() => Array.ForEach(StandIns, b => b.Dispose());
+    }
+
+    public class ProjectionControllerTests : IClassFixture<ControllerStandIns>
+    {
+        /// <summary> Records the warnings; every confirmation is accepted. </summary>
+        private sealed class RecordingDialogHelper : IDialogHelper
+        {
+            public List<string> Warnings { get; } = new List<string>();
+            public InteractionRequest<Notification> WarningMessageRequest => null;
+            public InteractionRequest<Notification> NormalMessageRequest => null;
+            public InteractionRequest<Notification> ConfirmOkCancelRequest => null;
+            public InteractionRequest<Notification> ConfirmYesNoRequest => null;
+            public void ShowWarningMessageDialog(string message) => Warnings.Add(message);
+            public void ShowUnsupportedOperationMessageDialog(Projector projector) => Warnings.Add(projector.ToString());
+            public bool ShowTurnOnPowerConfirmDialog() => true;
+            public bool ShowTurnOffPowerConfirmDialog() => true;
+            public bool TerminateConfirmDialog() => true;
+            public bool ShowMessageDialog(string message) => true;
+        }
+
+        private readonly StandInProjector[] _standIns;
+        private readonly RecordingDialogHelper _dialog = new RecordingDialogHelper();
+        private readonly ProjectionControllerContext _context;
+        private readonly ProjectionControllerProjectorInfo[] _rows;
+
+        public ProjectionControllerTests(ControllerStandIns standIns)
+        {
+            TestLanguageResource.Install();
+            _standIns = standIns.StandIns;
+            foreach (StandInProjector standIn in _standIns)
+            {
+                standIn.Values["4CNR"] = "0,0,0,0,0,0,0,0";
+                standIn.Values["EB"] = "OFF";
+                standIn.PanelSize = new Size(1920, 1200);
+            }
+            _context = new ProjectionControllerContext(_dialog);
+            _rows = _standIns.Select(b => new ProjectionControllerProjectorInfo(DetectProjector.Instance.SearchProjectorByIPAddress(b.Address))).ToArray();
+        }
+
+        private IProjectionControllerManager[] Managers => new IProjectionControllerManager[]
+        {
+            _context.BasicControlManager, _context.OpticalControlManager, _context.KeystoneControlManager, _context.BlendingManager, _context.ColorSettingManager,
+        };
+
+        [Fact]
+        public void FetchValuesFillsTheRowWithTheProjectorsValues()
+        {
+            StandInProjector standIn = _standIns[0];
+            standIn.Values["INPUT"] = "HDMI2";
+            standIn.Values["TPTN"] = "CB1";
+            standIn.Values["PFEN"] = "ON";
+            standIn.Values["KSSW"] = "4CNR";
+            standIn.Values["4CNR"] = "1,2,3,4,5,6,7,8";
+            standIn.Values["EB_L_WD"] = "120";
+            standIn.Values["IMAGE"] = "CINEMA";
+            standIn.Values["WBRGB"] = "100,200,300";
+
+            ProjectionControllerProjectorInfo row = _rows[0];
+            foreach (IProjectionControllerManager manager in Managers)
+            {
+                manager.FetchValues(row.Projector, row);
+            }
+
+            Assert.Equal(PowerStatus.On, row.BasicControl.Power);
+            Assert.Equal(InputSourceMode.InputFromHdmi2, row.BasicControl.InputSource);
+            Assert.Equal(TestPatternMode.ColorBar, row.BasicControl.TestPattern);
+            Assert.True(row.OpticalControl.MarginalFocusEnabled);
+            Assert.Equal(KeystoneMode.FourCorner, row.KeystoneControl.KeystoneMode);
+            Assert.Equal(new[] { 1, 8 }, new[] { row.KeystoneControl.FourCornerKeystone.TopLeftX, row.KeystoneControl.FourCornerKeystone.BottomLeftY });
+            Assert.Equal(120, row.Blending.EdgeBlendingLeftWidth);
+            Assert.Equal(ImageMode.Cinema, row.ColorSetting.ImageMode);
+            Assert.Equal(300, row.ColorSetting.ScreenColorAdjustGainBlue);
+        }
+
+        [Fact]
+        public void SettingChangesOnlyTheCheckedProjectors()
+        {
+            _rows[0].Checked = true;
+
+            _context.BlendingManager.SetEdgeBlendingEnabled(_rows, true);
+
+            Assert.Equal(new[] { "ON", "OFF" }, _standIns.Select(b => b.Values["EB"]));
+            Assert.True(_rows[0].Blending.EdgeBlendingEnabled);
+            Assert.Empty(_dialog.Warnings);
+        }
+
+        [Fact]
+        public void ProjectorThatRefusesIsReportedAndTheOtherStillGetsTheValue()
+        {
+            // The smaller panel of the second projector leaves a corner at 200 outside its movable area (e:000A).
+            _standIns[1].PanelSize = new Size(100, 100);
+            Array.ForEach(_rows, b => b.Checked = true);
+
+            _context.KeystoneControlManager.SetFourCornerKeystone(_rows, new FourCornerKeystone { TopLeftX = 200 });
+
+            Assert.Equal("200,0,0,0,0,0,0,0", _standIns[0].Values["4CNR"]);
+            Assert.Equal("0,0,0,0,0,0,0,0", _standIns[1].Values["4CNR"]);
+            Assert.Contains("[127.0.9.3]", Assert.Single(_dialog.Warnings));
+        }
+    }
+}
