@@ -36,6 +36,8 @@ namespace EdsdkLib
             ProductName = 0x00000002,
             SaveTo = 0x0000000b,
             BodyIDEx = 0x00000015,
+            ImageQuality = 0x00000100,
+            WhiteBalance = 0x00000106,
             ISOSpeed = 0x00000402,
             Av = 0x00000405,
             Tv = 0x00000406,

@@ -90,7 +90,7 @@ namespace MultiProjectionAutoAlignment.ViewModels
             CalibPatternCommand = new DelegateCommand<RasterProjectionType?>(CalibPatternCommandExecute, type => true);
             TweakCommand = new DelegateCommand(TweakCommandExecute);
             ResetCommand = new DelegateCommand(() => ForEachTweakTarget(TweakDirType.LastSavedParams, b => ColorMatching.ResetTweakParam(b.Projector, b.ColorMatchingId)));
-            DefaultCommand = new DelegateCommand(() => ForEachTweakTarget(TweakDirType.SetParams, b => ColorMatching.DefaultTweakParam(b.Projector, b.ColorMatchingId)));
+            DefaultCommand = new DelegateCommand(() => ForEachTweakTarget(TweakDirType.AdjustOutput, b => ColorMatching.DefaultTweakParam(b.Projector, b.ColorMatchingId)));
             SaveCommand = new DelegateCommand(() => ColorMatching.SaveTweakParam(MeasuredProjectors.Select(b => b.Projector).ToArray()));
             FileSaveCommand = new DelegateCommand(FileSaveCommandExecute);
             FileOpenCommand = new DelegateCommand(FileOpenCommandExecute);
@@ -513,11 +513,11 @@ namespace MultiProjectionAutoAlignment.ViewModels
         private void OnTweakTargetChanged(object sender, EventArgs e)
         {
             ShowLabelImage(TweakTargets.Select(b => b.ColorMatchingId).ToArray());
-            UpdateTweakParamSetter(TweakDirType.AdjustOutput);
+            UpdateTweakParamSetter(TweakDirType.SetParams);
         }
 
         /// <summary>
-        /// 最初の対象プロジェクターの微調整の値を、指定した場所から読み込んで表示します。
+        /// 最初の対象プロジェクターの微調整の値を、指定した場所（現在の値、最後に保存した値、自動調整の結果）から読み込んで表示します。
         /// </summary>
         /// <param name="dirType">値を読み込む場所</param>
         private void UpdateTweakParamSetter(TweakDirType dirType)
@@ -539,6 +539,11 @@ namespace MultiProjectionAutoAlignment.ViewModels
                 default:
                     param = ColorMatching.GetTweakParamFromAdjustOutputDir(target.ColorMatchingId);
                     break;
+            }
+            // 値のファイルがなければ表示を変えない
+            if (param == null)
+            {
+                return;
             }
             var s = TweakParamSetter;
             s.TweakParamBrightness = param.BrightnessGain;

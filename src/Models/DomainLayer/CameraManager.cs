@@ -1,5 +1,5 @@
 using System;
-using System.Drawing;
+using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using MultiProjectionAutoAlignment.Languages;
@@ -56,7 +56,8 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
                 throw new AutoAlignmentException(LanguageResource.Instance.CameraMessage_ShootingErrorMessage, e);
             }
 
-            Mat image = Cv2.ImRead(fileName, ImreadModes.Grayscale);
+            // ファイルはマネージドの API で読む(パスの書式をそのまま扱える)
+            Mat image = Cv2.ImDecode(File.ReadAllBytes(fileName), ImreadModes.Grayscale);
             if (image.Empty())
             {
                 image.Dispose();

@@ -259,6 +259,34 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
             SetPropertyData(PropId.ISOSpeed, ToCode(EdsCameraHelper.IsoSpeedDescriptionTable, isoValue));
         }
 
+        public int FetchIsoSpeed()
+        {
+            return ToValue(EdsCameraHelper.IsoSpeedDescriptionTable, GetPropertyData(PropId.ISOSpeed));
+        }
+
+        public void SetIsoSpeed(int value)
+        {
+            UpdateLiveViewIsoValue(value);
+        }
+
+        /// <summary>
+        /// カメラが現在受け付けるISO感度の一覧
+        /// </summary>
+        public int[] FetchValidIsoSpeedProperties()
+        {
+            return FetchValidValues(PropId.ISOSpeed, EdsCameraHelper.IsoSpeedDescriptionTable);
+        }
+
+        public void SetLargeJpegImageMode()
+        {
+            SetPropertyData(PropId.ImageQuality, (uint)ImageQuality.LargeJpegFine);
+        }
+
+        public void SetWhiteBalance(WhiteBalance value)
+        {
+            SetPropertyData(PropId.WhiteBalance, (uint)value);
+        }
+
         /// <summary>
         /// カメラが現在受け付ける絞り値の一覧
         /// </summary>
