@@ -79,7 +79,6 @@ namespace MultiProjectionAutoAlignment.ViewModels
             MeasurementCommand = new DelegateCommand(async () => await MeasurementCommandExecuteAsync());
             DetectionNextCommand = new DelegateCommand(DetectionNextCommandExecute, () => 0 < MeasuredProjectors.Length);
             // AutoColorMatchingPage
-            LabelImage = new LabelImage();
             ReferenceWhiteOnCommand = new DelegateCommand(ReferenceWhiteOnCommandExecute);
             ReferenceWhiteOffCommand = new DelegateCommand(() => ColorMatching.CheckReferenceWhiteEnd(MeasuredProjectors.Select(b => b.Projector).ToArray()));
             AdjustCommand = new DelegateCommand(async () => await AdjustCommandExecuteAsync());
@@ -262,7 +261,8 @@ namespace MultiProjectionAutoAlignment.ViewModels
             row.Power = row.Projector.UserCommand.SendGetPowerCommand()?.Content;
             // 色補正は動作確認済みの機種で、そのファームウェア以降のものだけが対応している
             var model = _projectorDictionary.GetProjectorInfo(row.Projector.ProductCode ?? string.Empty);
-            row.IsSupported = model.Series != Series.Unsupported && new ProjectorFirmVersion(row.Projector.RomVersion).IsNewerThan(model.ValidFirmVer);
+            row.IsSupported = model.Series != Series.Unsupported && row.Projector.RomVersion != null
+                && new ProjectorFirmVersion(row.Projector.RomVersion).IsNewerThan(model.ValidFirmVer);
         }
 
         private void OnSelectedCameraChanged(object sender, SelectedCameraChangedEventArgs e)
@@ -352,6 +352,7 @@ namespace MultiProjectionAutoAlignment.ViewModels
         private void DetectionNextCommandExecute()
         {
             StopLiveView();
+            OpenLabelImage();
             ShowLabelImage(ReferenceProjector.ColorMatchingId);
             GoToAutoColorMatchingPageRequest.Raise(null);
         }
@@ -360,8 +361,11 @@ namespace MultiProjectionAutoAlignment.ViewModels
 
         #region AutoColorMatchingPage
 
-        /// <summary> 計測で検出した投影領域のプレビュー（選択したプロジェクターの領域を赤で示す） </summary>
-        public LabelImage LabelImage { get; }
+        /// <summary>
+        /// 計測で検出した投影領域のプレビュー（<see cref="Models.DomainLayer.ColorMatching.LabelImage"/>。選択したプロジェクターの領域を赤で示す）。
+        /// WPF の画像を持つため、プレビューを表示するページに入るまでは作らない（null）。
+        /// </summary>
+        public object LabelImage { get; private set; }
 
         private ProjectorInfoForColorMatching _referenceProjector;
         /// <summary> 基準プロジェクター </summary>
@@ -436,10 +440,28 @@ namespace MultiProjectionAutoAlignment.ViewModels
 
         private bool IsUserSettingMode => ReferenceWhiteMode == ReferenceWhiteMode.UserSetting;
 
+        private void OpenLabelImage()
+        {
+            if (LabelImage == null)
+            {
+                LabelImage = new LabelImage();
+                RaisePropertyChanged(nameof(LabelImage));
+            }
+        }
+
         private void ShowLabelImage(params int[] ids)
         {
-            LabelImage.GetLabelImageNames();
-            LabelImage.FillImage(ids);
+            if (LabelImage != null)
+            {
+                FillLabelImage(ids);
+            }
+        }
+
+        private void FillLabelImage(int[] ids)
+        {
+            var labelImage = (LabelImage)LabelImage;
+            labelImage.GetLabelImageNames();
+            labelImage.FillImage(ids);
         }
 
         private void ReferenceWhiteOnCommandExecute()
@@ -472,6 +494,7 @@ namespace MultiProjectionAutoAlignment.ViewModels
         private void GoToTweakCommandExecute()
         {
             ColorMatching.RefreshTweakParam(MeasuredProjectors.Select(b => b.Projector).ToArray());
+            OpenLabelImage();
             MeasuredProjectors[0].Checked = true;
             GoToManuialColorMatchingPageRequest.Raise(null);
         }
@@ -512,8 +535,8 @@ namespace MultiProjectionAutoAlignment.ViewModels
 
         private void OnTweakTargetChanged(object sender, EventArgs e)
         {
-            ShowLabelImage(TweakTargets.Select(b => b.ColorMatchingId).ToArray());
             UpdateTweakParamSetter(TweakDirType.SetParams);
+            ShowLabelImage(TweakTargets.Select(b => b.ColorMatchingId).ToArray());
         }
 
         /// <summary>
@@ -722,6 +745,7 @@ namespace MultiProjectionAutoAlignment.ViewModels
                 ColorMatching.SetTweakParamFromBinaryFile(row.Projector, rows.Length, row.ColorMatchingId, true);
             }
             SetMeasuredProjectors(rows);
+            OpenLabelImage();
             rows[0].Checked = true;
             return true;
         }

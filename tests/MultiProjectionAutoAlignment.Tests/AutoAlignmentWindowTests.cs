@@ -1,11 +1,9 @@
 using System;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Windows.Threading;
 using MultiProjectionAutoAlignment.Languages;
 using MultiProjectionAutoAlignment.Models.ApplicationLayer;
 using MultiProjectionAutoAlignment.Models.DomainLayer;
@@ -14,7 +12,6 @@ using MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera;
 using MultiProjectionAutoAlignment.Properties;
 using MultiProjectionAutoAlignment.Tests.Support;
 using MultiProjectionAutoAlignment.ViewModels;
-using MultiProjectionAutoAlignment.ViewModelUtilities;
 using OpenCvSharp;
 using ProjectorStandIn;
 using Xunit;
@@ -35,33 +32,29 @@ namespace MultiProjectionAutoAlignment.Tests
         [Fact]
         public async Task ReferenceAlignmentFromTheWindowAlignsTheSecondProjectorAndSavesTheStackFile()
         {
+            var dialog = new RecordingDialogHelper();
             using (var reference = StandInProjector.Start(IPAddress.Parse("127.0.10.2")))
             using (var second = StandInProjector.Start(IPAddress.Parse("127.0.10.3")))
-            using (new EdsdkInitializer())
-            using (var viewModel = new AutoAlignmentWindowViewModel(new ReadjustmentSettingInformation(AutoAlignmentMode.StackFourCorner), new DialogHelper(Dispatcher.CurrentDispatcher)))
+            using (var viewModel = new AutoAlignmentWindowViewModel(new ReadjustmentSettingInformation(AutoAlignmentMode.StackFourCorner), dialog))
             {
                 // The pictures the run takes: the exposure, then each projector's markers (the second seen 20 px to the right).
-                var directory = new ApplicationPicturesDirectory();
-                string folder = Path.GetDirectoryName(directory.CreateImageFileName(ImageFormat.Jpeg));
-                Array.ForEach(directory.SearchPictures(), File.Delete);
-                string[] pictures = { Picture(folder, "window0.png", false, 0), Picture(folder, "window1.png", true, 0), Picture(folder, "window2.png", true, 20) };
-                try
-                {
-                    viewModel.StackSpecifiedCommand.Execute();
-                    ProjectorInfoForAutoAlignment[] rows = Detect(viewModel, "SA010002", "SA010003");
-                    Array.ForEach(rows, b => b.Checked = true);
-                    viewModel.ReferenceProjector = rows[0];
-                    viewModel.SearchCameraCommand.Execute();
-                    Assert.IsType<FileCamera>(viewModel.CameraSelector.SelectedCamera);
+                string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "auto-alignment-window-tests")).FullName;
+                FileCamera camera = FileCamera.CreateCameraForTest();
+                camera.AddImage(Picture(folder, "window0.png", false, 0));
+                camera.AddImage(Picture(folder, "window1.png", true, 0));
+                camera.AddImage(Picture(folder, "window2.png", true, 20));
 
-                    await viewModel.ExecuteCommandExecuteAsync();
-                    viewModel.FinishCommand.Execute();
-                }
-                finally
-                {
-                    Array.ForEach(pictures, File.Delete);
-                }
+                viewModel.StackSpecifiedCommand.Execute();
+                ProjectorInfoForAutoAlignment[] rows = Detect(viewModel, "SA010002", "SA010003");
+                Array.ForEach(rows, b => b.Checked = true);
+                viewModel.ReferenceProjector = rows[0];
+                viewModel.CameraSelector.CameraCollection.Add(camera);
+                viewModel.CameraSelector.SelectedCamera = camera;
 
+                await viewModel.ExecuteCommandExecuteAsync();
+                viewModel.FinishCommand.Execute();
+
+                Assert.Empty(dialog.Warnings);
                 Assert.Equal("0,0,0,0,0,0,0,0", reference.Values["4CNR"]);
                 int[] keystone = second.Values["4CNR"].Split(',').Select(int.Parse).ToArray();
                 Assert.All(keystone.Where((b, i) => i % 2 == 0), x => Assert.InRange(x, -43, -37));
@@ -75,23 +68,22 @@ namespace MultiProjectionAutoAlignment.Tests
         [Fact]
         public async Task ExecutingWithNoProjectorSelectedWarnsInsteadOfRunning()
         {
-            using (var viewModel = new AutoAlignmentWindowViewModel(new ReadjustmentSettingInformation(AutoAlignmentMode.StackFourCorner), new DialogHelper(Dispatcher.CurrentDispatcher)))
+            var dialog = new RecordingDialogHelper();
+            using (var viewModel = new AutoAlignmentWindowViewModel(new ReadjustmentSettingInformation(AutoAlignmentMode.StackFourCorner), dialog))
             {
-                object warning = null;
                 bool progressShown = false;
-                viewModel.WarningMessageRequest.Raised += (sender, e) => warning = e.Context.Content;
                 viewModel.ProgressWindowRequest.Raised += (sender, e) => progressShown = true;
                 viewModel.StackSpecifiedCommand.Execute();
 
                 await viewModel.ExecuteCommandExecuteAsync();
 
-                Assert.Equal(LanguageResource.Instance.SelectProjectorForStackPageText_NotSelectProjectorWarnMessage, warning);
+                Assert.Equal(new[] { LanguageResource.Instance.SelectProjectorForStackPageText_NotSelectProjectorWarnMessage }, dialog.Warnings);
                 Assert.False(progressShown);
             }
         }
 
         /// <summary>
-        /// Searches the projectors as the page's search button does and waits for the rows of the given serials.
+        /// Searches the projectors as the page's search button does (again each second) and waits for the rows of the given serials.
         /// </summary>
         private static ProjectorInfoForAutoAlignment[] Detect(AutoAlignmentWindowViewModel viewModel, params string[] serials)
         {
@@ -100,9 +92,12 @@ namespace MultiProjectionAutoAlignment.Tests
             DetectProjector.Instance.StartService();
             try
             {
-                viewModel.DetectProjectorCommand.Execute();
                 for (int i = 0; i < 100; i++)
                 {
+                    if (i % 10 == 0)
+                    {
+                        viewModel.DetectProjectorCommand.Execute();
+                    }
                     ProjectorInfoForAutoAlignment[] rows = serials.Select(s => viewModel.Projectors.ToArray().FirstOrDefault(b => b.Projector.EqualProjectorSerialNumber(s))).ToArray();
                     if (rows.All(b => b != null && b.IsEnabled))
                     {

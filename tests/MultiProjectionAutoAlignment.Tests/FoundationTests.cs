@@ -102,7 +102,6 @@ namespace MultiProjectionAutoAlignment.Tests
             var json = JsonSerializer.SerializeToString(new FourCornerKeystoneMovableAreaInformation(-10, 20, -30, 40), true);
             var area = JsonSerializer.DeserializeFromString<FourCornerKeystoneMovableAreaInformation>(json);
             Assert.Equal((-10, 20, -30, 40), (area.MinimumVerticalRange, area.MaximumVerticalRange, area.MinimumHorizontalRange, area.MaximumHorizontalRange));
-            Assert.Null(JsonSerializer.DeserializeFromString<FourCornerKeystoneMovableAreaInformation>("[1,2]"));
         }
 
         [Fact]

@@ -20,13 +20,20 @@ using Xunit;
 namespace MultiProjectionAutoAlignment.Tests
 {
     /// <summary>
-    /// Two stand-in projectors on 127.0.5.2 (reference) and 127.0.5.3, shared by the tests of this class.
+    /// Two stand-in projectors on 127.0.5.2 (reference) and 127.0.5.3, and a folder for the test camera's
+    /// pictures, shared by the tests of this class.
     /// </summary>
     public sealed class StackStandIns : IDisposable
     {
         public StandInProjector[] StandIns { get; } = { StandInProjector.Start(IPAddress.Parse("127.0.5.2")), StandInProjector.Start(IPAddress.Parse("127.0.5.3")) };
 
-        public void Dispose() => Array.ForEach(StandIns, b => b.Dispose());
+        public string Folder { get; } = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+
+        public void Dispose()
+        {
+            Array.ForEach(StandIns, b => b.Dispose());
+            Directory.Delete(Folder, true);
+        }
     }
 
     public class StackAlignmentTests : IClassFixture<StackStandIns>
@@ -38,18 +45,18 @@ namespace MultiProjectionAutoAlignment.Tests
         private static readonly Mat SkewedAgain = ToCamera(140, 90, 1130, 110, 1090, 720, 150, 690);
 
         private readonly StandInProjector[] _standIns;
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "stack-alignment-tests");
+        private readonly string _folder;
 
         public StackAlignmentTests(StackStandIns standIns)
         {
             TestLanguageResource.Install();
             _standIns = standIns.StandIns;
+            _folder = standIns.Folder;
             foreach (StandInProjector standIn in _standIns)
             {
                 standIn.Values["4CNR"] = "0,0,0,0,0,0,0,0";
                 standIn.Values["KSSW"] = "OFF";
             }
-            Directory.CreateDirectory(_folder);
         }
 
         [Fact]

@@ -50,9 +50,13 @@ namespace MultiProjectionAutoAlignment.Models.ApplicationLayer
         /// </summary>
         private AutomaticExposureCalculator _automaticExposureCalculator;
         /// <summary>
-        /// マーカーを投影・撮影し、各プロジェクターのホモグラフィを求めるクラス
+        /// マーカーを投影・撮影し、プロジェクターのホモグラフィを求めるクラス
         /// </summary>
-        private SpecifiedAdjustment _specifiedAdjustment;
+        private ICalcHomographyAlgorithm _calcHomography;
+        /// <summary>
+        /// 各プロジェクターのカメラ座標からパネル座標へのホモグラフィ
+        /// </summary>
+        private Dictionary<Projector, Mat> _homographies = new Dictionary<Projector, Mat>();
         /// <summary>
         /// カメラ座標とプロジェクター座標の変換、キーストーン値の算出を行うクラス
         /// </summary>
@@ -130,7 +134,7 @@ namespace MultiProjectionAutoAlignment.Models.ApplicationLayer
             _logger = LoggerFactory.GetLoggerInstance();
 
             _automaticExposureCalculator = new AutomaticExposureCalculator();
-            _specifiedAdjustment = new SpecifiedAdjustment();
+            _calcHomography = new CalcHomographyByMarker();
             _calcKeystoneParameter = new CalcKeystoneParameter();
             _readjustmentManager = new ReadjustmentManager();
             _testPatternProjection = new TestPatternProjection();
@@ -242,9 +246,16 @@ namespace MultiProjectionAutoAlignment.Models.ApplicationLayer
                 _logger.LogDebug("自動露出処理");
                 _automaticExposureCalculator.ExecuteAutomaticExposureCalculatorIso(camera, projectors, progressReport.CreateSubProgressReport(8, 20), ct);
 
-                // Each projector's markers are captured and its camera-to-projector homography found.
-                _specifiedAdjustment.Initialize(projectors, projectors.First());
-                _specifiedAdjustment.ViewMarkerForAlign(camera, progressReport.CreateSubProgressReport(20, 100), ct);
+                // Each projector's markers are captured in turn while the others stay black.
+                int count = projectors.Count();
+                int index = 0;
+                foreach (Projector proj in projectors)
+                {
+                    ct.ThrowIfCancellationRequested();
+                    ProgressReport subProgress = progressReport.CreateSubProgressReport(20 + 80.0 * index / count, 20 + 80.0 * (index + 1) / count);
+                    _homographies[proj] = _calcHomography.Execute(proj, camera, subProgress, ct).GetAwaiter().GetResult();
+                    index++;
+                }
 
                 // Saved corners are used only while the tiled picture can still reach them.
                 if (_specifiedPoints != null && !CanMoveCursor(_specifiedPoints))
@@ -338,8 +349,9 @@ namespace MultiProjectionAutoAlignment.Models.ApplicationLayer
             // outside its panel are not shown by it.
             foreach (Projector proj in _projectors)
             {
-                var onPanel = _calcKeystoneParameter.TransformCameraToProjectorPoints(_specifiedAdjustment.Homographies[proj], coordinates);
-                proj.DrawPattern.Marker(onPanel, MarkerLength, MarkerThickness, Color.White, Color.Red, Color.White, selected);
+                var onPanel = _calcKeystoneParameter.TransformCameraToProjectorPoints(_homographies[proj], coordinates);
+                proj.DrawPattern.Marker(onPanel, AdjustDrawingValue.MarkerLength, AdjustDrawingValue.MarkerThickness,
+                    AdjustDrawingValue.MarkerColor, AdjustDrawingValue.ActiveMarkerColor, AdjustDrawingValue.MarkerLineColor, selected);
             }
         }
 
@@ -351,7 +363,7 @@ namespace MultiProjectionAutoAlignment.Models.ApplicationLayer
             foreach (var target in CalcTargetPoints(_specifiedPoints))
             {
                 var proj = target.Key;
-                FourCornerKeystone keystone = _calcKeystoneParameter.Execute(_specifiedAdjustment.Homographies[proj], proj, target.Value);
+                FourCornerKeystone keystone = _calcKeystoneParameter.Execute(_homographies[proj], proj, target.Value);
                 UserCommandUtilities.SendSetKeystoneMode(proj.UserCommand, KeystoneMode.FourCorner);
                 if (!UserCommandUtilities.SendSetFourCornerKeystone(proj.UserCommand, keystone))
                 {
@@ -375,14 +387,6 @@ namespace MultiProjectionAutoAlignment.Models.ApplicationLayer
         #endregion
 
         #region 内部処理
-        /// <summary>
-        /// マーカーの線の長さ
-        /// </summary>
-        private const int MarkerLength = 50;
-        /// <summary>
-        /// マーカーの線の太さ
-        /// </summary>
-        private const int MarkerThickness = 5;
         /// <summary>
         /// 移動先がパネルから外れたとみなすまでの許容画素数
         /// </summary>
@@ -432,7 +436,7 @@ namespace MultiProjectionAutoAlignment.Models.ApplicationLayer
             foreach (var target in CalcTargetPoints(pos))
             {
                 var size = target.Key.PanelSize;
-                var onPanel = _calcKeystoneParameter.TransformCameraToProjectorPoints(_specifiedAdjustment.Homographies[target.Key], target.Value);
+                var onPanel = _calcKeystoneParameter.TransformCameraToProjectorPoints(_homographies[target.Key], target.Value);
                 if (onPanel.ToArray().Any(p => p.X < -PanelTolerance || p.Y < -PanelTolerance
                     || p.X > size.Width - 1 + PanelTolerance || p.Y > size.Height - 1 + PanelTolerance))
                 {
@@ -479,13 +483,8 @@ namespace MultiProjectionAutoAlignment.Models.ApplicationLayer
         /// </summary>
         private FourPoints<Point> CalcDefaultPosition()
         {
-            var pictures = _projectors.ToDictionary(p => p, p =>
-            {
-                var size = p.PanelSize;
-                var panel = new FourPoints<Point2f>(new Point2f(0, 0), new Point2f(size.Width - 1, 0),
-                    new Point2f(size.Width - 1, size.Height - 1), new Point2f(0, size.Height - 1));
-                return _calcKeystoneParameter.TransformProjectorToCameraPoints(_specifiedAdjustment.Homographies[p], panel);
-            });
+            var pictures = _projectors.ToDictionary(p => p,
+                p => _calcKeystoneParameter.TransformProjectorToCameraPoints(_homographies[p], CalcKeystoneParameter.GetPanelCorners(p)));
 
             var left = pictures.Where(b => ProjectorPositions[b.Key].Column == 0).Max(b => Math.Max(b.Value.TopLeft.X, b.Value.BottomLeft.X));
             var right = pictures.Where(b => ProjectorPositions[b.Key].Column == TileLayoutColumn - 1).Min(b => Math.Min(b.Value.TopRight.X, b.Value.BottomRight.X));
