@@ -105,7 +105,7 @@ namespace MultiProjectionAutoAlignment.Tests
                     }
                     Thread.Sleep(100);
                 }
-                throw new TimeoutException("stand-ins not detected");
+                throw new TimeoutException("stand-ins not detected: " + string.Join("; ", viewModel.Projectors.Select(b => b.Projector.ProjectorSerialNumber + " " + b.Power + " " + b.Projector.WebApiSupport + " " + b.IsEnabled)));
             }
             finally
             {
