@@ -9,7 +9,6 @@ using MultiProjectionAutoAlignment.Utilities;
 using MultiProjectionAutoAlignment.ViewModelUtilities;
 using MultiProjectionAutoAlignment.ViewUtilities;
 using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
@@ -232,7 +231,6 @@ namespace MultiProjectionAutoAlignment.ViewModels
         {
             _logger.LogInfo($"Select {mode}");
             _appContext.SetAutoAlignmentMode(mode);
-            RaisePropertyChanged(nameof(AutoAlignmentMode));
             GoToSelectProjectorPageRequest.Raise(null);
         }
 
@@ -281,24 +279,40 @@ namespace MultiProjectionAutoAlignment.ViewModels
 
         private void OnProjectorDetected(object sender, DetectProjectorEventArgs e)
         {
+            // 検出は非同期に通知されるので、同じプロジェクターの初期化が重なったときは後のものを捨てる
+            using (new Mutex(false, e.Projector.InitializeProjectorMutexName, out bool doesCreatedNew))
+            {
+                if (!doesCreatedNew)
+                {
+                    return;
+                }
+                InitializeProjectorRow(e.Projector);
+            }
+        }
+
+        /// <summary>
+        /// 検出したプロジェクターを一覧に加え（既にあれば更新し）、使用できるかどうかを調べます。
+        /// </summary>
+        private void InitializeProjectorRow(Projector projector)
+        {
             ProjectorInfoForAutoAlignment row;
             lock (_projectorsMutex)
             {
-                row = Projectors.FirstOrDefault(b => b.Projector.EqualProjectorSerialNumber(e.Projector));
+                row = Projectors.FirstOrDefault(b => b.Projector.EqualProjectorSerialNumber(projector));
                 if (row == null)
                 {
-                    row = new ProjectorInfoForAutoAlignment(e.Projector);
+                    row = new ProjectorInfoForAutoAlignment(projector);
                     row.AssignedCellChanged += OnAssignedCellChanged;
                     Projectors.Add(row);
 
                     // 再調整ファイルを読み込んでいる場合は、そのときの選択を引き継ぐ
-                    var saved = _setting.Projectors.FirstOrDefault(b => e.Projector.EqualProjectorSerialNumber(b.SerialNumber));
+                    var saved = _setting.Projectors.FirstOrDefault(b => projector.EqualProjectorSerialNumber(b.SerialNumber));
                     if (saved != null)
                     {
                         row.Checked = true;
                         row.AssignedCell = saved.TileLayoutRowIndex * _selectedTileLayout.Column + saved.TileLayoutColumnIndex + 1;
                     }
-                    if (e.Projector.EqualProjectorSerialNumber(_setting.ReferenceProjector))
+                    if (projector.EqualProjectorSerialNumber(_setting.ReferenceProjector))
                     {
                         ReferenceProjector = row;
                     }
@@ -306,7 +320,7 @@ namespace MultiProjectionAutoAlignment.ViewModels
             }
 
             // 電源状態を最新にし、Web API の対応とパネルの解像度を取得する。
-            // 電源が On で Web API に対応していないプロジェクターは使用できない。
+            // 電源が On でない、または Web API に対応していないプロジェクターは使用できない。
             row.Projector.FetchStartupInfo();
             row.Power = row.Projector.UserCommand.SendGetPowerCommand()?.Content;
             if (row.Power == PowerStatus.On)

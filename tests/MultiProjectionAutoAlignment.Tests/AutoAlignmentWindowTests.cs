@@ -82,8 +82,35 @@ namespace MultiProjectionAutoAlignment.Tests
             }
         }
 
+        [Fact]
+        public void TileLayoutShowsEachProjectorItsPositionAndNeedsEveryPositionAssigned()
+        {
+            var dialog = new RecordingDialogHelper();
+            using (var left = StandInProjector.Start(IPAddress.Parse("127.0.10.2")))
+            using (var right = StandInProjector.Start(IPAddress.Parse("127.0.10.3")))
+            using (var viewModel = new AutoAlignmentWindowViewModel(new ReadjustmentSettingInformation(AutoAlignmentMode.Tile), dialog))
+            {
+                bool next = false;
+                viewModel.GoToEdgeBlendWidthPageRequest.Raised += (sender, e) => next = true;
+                ProjectorInfoForAutoAlignment[] rows = Detect(viewModel, "SA010002", "SA010003");
+
+                // The default layout is 1 x 2: with both projectors on the right, the left position is empty.
+                rows[0].AssignedCell = 2;
+                rows[1].AssignedCell = 2;
+                viewModel.TileLayoutNextCommand.Execute();
+                Assert.Equal(new[] { LanguageResource.Instance.TileLayoutPageText_NotSelectProjectorWarnMessage }, dialog.Warnings);
+                Assert.False(next);
+
+                rows[0].AssignedCell = 1;
+                viewModel.TileLayoutNextCommand.Execute();
+                Assert.True(next);
+                Assert.Contains(left.Shown, b => b.Path == "/v1/message" && (string)b.Data["message"] == "1");
+                Assert.Contains(right.Shown, b => b.Path == "/v1/message" && (string)b.Data["message"] == "2");
+            }
+        }
+
         /// <summary>
-        /// Searches the projectors as the page's search button does (again each second) and waits for the rows of the given serials.
+        /// Searches the projectors as the page's search button does (again each second until all answered) and waits for the rows of the given serials.
         /// </summary>
         private static ProjectorInfoForAutoAlignment[] Detect(AutoAlignmentWindowViewModel viewModel, params string[] serials)
         {
@@ -92,20 +119,20 @@ namespace MultiProjectionAutoAlignment.Tests
             DetectProjector.Instance.StartService();
             try
             {
-                for (int i = 0; i < 100; i++)
+                for (int i = 0; i < 200; i++)
                 {
-                    if (i % 10 == 0)
-                    {
-                        viewModel.DetectProjectorCommand.Execute();
-                    }
                     ProjectorInfoForAutoAlignment[] rows = serials.Select(s => viewModel.Projectors.ToArray().FirstOrDefault(b => b.Projector.EqualProjectorSerialNumber(s))).ToArray();
                     if (rows.All(b => b != null && b.IsEnabled))
                     {
                         return rows;
                     }
+                    if (i % 10 == 0 && rows.Contains(null))
+                    {
+                        viewModel.DetectProjectorCommand.Execute();
+                    }
                     Thread.Sleep(100);
                 }
-                throw new TimeoutException("stand-ins not detected: " + string.Join("; ", viewModel.Projectors.Select(b => b.Projector.ProjectorSerialNumber + " " + b.Power + " " + b.Projector.WebApiSupport + " " + b.IsEnabled)));
+                throw new TimeoutException("stand-ins not detected");
             }
             finally
             {

@@ -66,7 +66,6 @@ namespace MultiProjectionAutoAlignment.Tests
 
             // 1920 panel pixels each, 200 of them shared: the left picture ends 1919/3639 of the way
             // across the target, the right one starts 1720/3639 of the way.
-            Console.WriteLine("DBG " + string.Join(" / ", _standIns.Select(b => b.Values["4CNR"] + " " + b.Values["KSSW"])));
             AssertPicture(_standIns[0], ToCamera[0], 0, 1919 / 3639f, "0", "200");
             AssertPicture(_standIns[1], ToCamera[1], 1720 / 3639f, 1, "200", "0");
             Assert.All(_standIns, b => Assert.Equal("OFF", b.Values["TPTN"]));
