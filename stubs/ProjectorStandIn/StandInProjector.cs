@@ -269,6 +269,14 @@ namespace ProjectorStandIn
                 case "4CNR":
                     if (!IsIntegers(newValue, 8) || !this.InMovableArea(newValue)) { return "e:000A"; }
                     break;
+                case "EB_L_WD":
+                case "EB_R_WD":
+                case "EB_U_WD":
+                case "EB_D_WD":
+                    // An edge-blend width reaches at most half the drawing area across.
+                    int half = (key == "EB_L_WD" || key == "EB_R_WD" ? this.DrawingAreaSize().Width : this.DrawingAreaSize().Height) / 2;
+                    if (!int.TryParse(newValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out int width) || width < 0 || width > half) { return "e:000A"; }
+                    break;
             }
 
             if (!this.Values.TryGetValue(key, out string current))
