@@ -1,13 +1,10 @@
 using MultiProjectionAutoAlignment.Languages;
-using MultiProjectionAutoAlignment.Logger;
 using MultiProjectionAutoAlignment.Models.ApplicationLayer;
 using MultiProjectionAutoAlignment.Models.DomainLayer;
 using MultiProjectionAutoAlignment.Models.InfrastructureLayer;
 using MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera;
 using MultiProjectionAutoAlignment.MVVMUtilities;
-using MultiProjectionAutoAlignment.Utilities;
 using MultiProjectionAutoAlignment.ViewModelUtilities;
-using MultiProjectionAutoAlignment.ViewUtilities;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -23,21 +20,16 @@ namespace MultiProjectionAutoAlignment.ViewModels
     /// スタック: StackAlignmentPage → SelectProjectorForStackPage → SelectCameraPage → (四隅指定のみ) FourCornerAdjustmentPage → AutoAlignmentCompletePage
     /// タイル:   TileLayoutPage → EdgeBlendWidthPage → SelectCameraPage → FourCornerAdjustmentPage → AutoAlignmentCompletePage
     /// </remarks>
-    public class AutoAlignmentWindowViewModel : BindableBase, IDisposable
+    public class AutoAlignmentWindowViewModel : LiveViewWindowViewModelBase
     {
         #region Field
 
-        private readonly ILogger _logger;
-        private readonly IDialogHelper _dialogHelper;
         private readonly AutoAlignmentContext _appContext;
         /// <summary> 画面を開いたときの設定（再調整ファイルを読み込んだ場合はその内容） </summary>
         private readonly ReadjustmentSettingInformation _setting;
         private readonly object _projectorsMutex = new object();
-        /// <summary> ライブビュー中のカメラ（停止中は null） </summary>
-        private ICamera _liveViewCamera;
         /// <summary> 自動補正でプロジェクターのパラメーターを変更したまま、元に戻していないかどうか </summary>
         private bool _needRestore;
-        private bool _disposed;
 
         #endregion
 
@@ -69,13 +61,11 @@ namespace MultiProjectionAutoAlignment.ViewModels
         /// <param name="setting">補正の設定情報</param>
         /// <param name="dialogHelper">ダイアログ表示に使用するクラス</param>
         internal AutoAlignmentWindowViewModel(ReadjustmentSettingInformation setting, IDialogHelper dialogHelper)
+            : base(dialogHelper)
         {
-            _logger = LoggerFactory.GetLoggerInstance();
             _setting = setting ?? throw new ArgumentNullException(nameof(setting));
-            _dialogHelper = dialogHelper ?? throw new ArgumentNullException(nameof(dialogHelper));
             _appContext = new AutoAlignmentContext(setting, dialogHelper);
 
-            ProgressWindowRequest = new InteractionRequest<Notification>();
             WindowCloseRequest = new InteractionRequest<Notification>();
             GoToSelectProjectorPageRequest = new InteractionRequest<Notification>();
             GoToEdgeBlendWidthPageRequest = new InteractionRequest<Notification>();
@@ -106,8 +96,6 @@ namespace MultiProjectionAutoAlignment.ViewModels
             TileLayoutNextCommand = new DelegateCommand(() => GoNextIf(CheckTileProjectors(), GoToEdgeBlendWidthPageRequest));
             EdgeBlendWidthNextCommand = new DelegateCommand(EdgeBlendWidthNextCommandExecute);
             // SelectCameraPage
-            CameraSelector = new CameraSelector();
-            CameraSelector.SelectedCameraChanged += OnSelectedCameraChanged;
             SearchCameraCommand = new DelegateCommand(SearchCameraCommandExecute);
             ExecuteCommand = new DelegateCommand(async () => await ExecuteCommandExecuteAsync());
             // FourCornerAdjustmentPage
@@ -120,28 +108,13 @@ namespace MultiProjectionAutoAlignment.ViewModels
             _appContext.DetectProjector.ProjectorDetected += OnProjectorDetected;
         }
 
-        ~AutoAlignmentWindowViewModel()
+        protected override void Dispose(bool disposing)
         {
-            Dispose(false);
-        }
-
-        public void Dispose()
-        {
-            Dispose(true);
-            GC.SuppressFinalize(this);
-        }
-
-        protected virtual void Dispose(bool disposing)
-        {
-            if (_disposed) return;
-            _disposed = true;
             // 検出イベントは単一の購読者にしか通知されないため、必ず購読を解除する
             _appContext.DetectProjector.ProjectorDetected -= OnProjectorDetected;
+            base.Dispose(disposing);
             if (disposing)
             {
-                CameraSelector.SelectedCameraChanged -= OnSelectedCameraChanged;
-                StopLiveView();
-                CameraSelector.Dispose();
                 _appContext.Dispose();
             }
         }
@@ -154,7 +127,6 @@ namespace MultiProjectionAutoAlignment.ViewModels
         public InteractionRequest<Notification> NormalMessageRequest => _dialogHelper.NormalMessageRequest;
         public InteractionRequest<Notification> ConfirmOkCancelRequest => _dialogHelper.ConfirmOkCancelRequest;
         public InteractionRequest<Notification> ConfirmYesNoRequest => _dialogHelper.ConfirmYesNoRequest;
-        public InteractionRequest<Notification> ProgressWindowRequest { get; }
         public InteractionRequest<Notification> WindowCloseRequest { get; }
 
         /// <summary> 各ページへの遷移要求（遷移先のページ名） </summary>
@@ -201,17 +173,6 @@ namespace MultiProjectionAutoAlignment.ViewModels
             {
                 request.Raise(null);
             }
-        }
-
-        /// <summary>
-        /// プログレスウィンドウを表示します。
-        /// </summary>
-        private void ShowProgressModalWindow(string message, Task task, Progress<int> progress, CancellationTokenSource cts)
-        {
-            ProgressWindowRequest.Raise(new Notification
-            {
-                Content = new ProgressWindowParameter(message, task, progress, cts)
-            });
         }
 
         #endregion
@@ -509,37 +470,13 @@ namespace MultiProjectionAutoAlignment.ViewModels
 
         #region SelectCameraPage
 
-        /// <summary> カメラの選択 </summary>
-        public CameraSelector CameraSelector { get; }
-
         /// <summary> カメラを探索するコマンド </summary>
         public DelegateCommand SearchCameraCommand { get; }
 
         /// <summary> 自動補正を実行するコマンド </summary>
         public DelegateCommand ExecuteCommand { get; }
 
-        private object _liveViewImage;
-        /// <summary> ライブビューの画像（ImageSource） </summary>
-        public object LiveViewImage
-        {
-            get { return _liveViewImage; }
-            private set { SetProperty(ref _liveViewImage, value); }
-        }
-
-        private int _liveViewBrightness;
-        /// <summary> ライブビューの明るさ（露出補正、1/3 段単位） </summary>
-        public int LiveViewBrightness
-        {
-            get { return _liveViewBrightness; }
-            set
-            {
-                if (!SetProperty(ref _liveViewBrightness, value) || _liveViewCamera == null)
-                {
-                    return;
-                }
-                _appContext.CameraLiveViewManager.OnChangedExposureCompensation(this, new ApplyExposureCompensationToLiveViewEventArgs(new Rational(value, 3)));
-            }
-        }
+        protected override CameraLiveViewManager CameraLiveViewManager => _appContext.CameraLiveViewManager;
 
         /// <summary> 選択できるホワイトバランス </summary>
         public WhiteBalanceDisplay[] WhiteBalanceModeTypes => WhiteBalanceDisplay.WhiteBalanceModeTypes;
@@ -579,38 +516,6 @@ namespace MultiProjectionAutoAlignment.ViewModels
             {
                 _dialogHelper.ShowWarningMessageDialog(LanguageResource.Instance.SelectCameraPage_NotConnectCameraWarnMessage);
             }
-        }
-
-        private void OnSelectedCameraChanged(object sender, SelectedCameraChangedEventArgs e)
-        {
-            StopLiveView();
-            if (CameraSelector.SelectedCamera != null)
-            {
-                StartLiveView(CameraSelector.SelectedCamera);
-            }
-        }
-
-        private void StartLiveView(ICamera camera)
-        {
-            _appContext.CameraLiveViewManager.GotLiveViewFrame += OnGotLiveViewFrame;
-            _appContext.CameraLiveViewManager.StartLiveViewBitmapImage(camera);
-            _liveViewCamera = camera;
-        }
-
-        private void StopLiveView()
-        {
-            if (_liveViewCamera == null)
-            {
-                return;
-            }
-            _liveViewCamera = null;
-            _appContext.CameraLiveViewManager.GotLiveViewFrame -= OnGotLiveViewFrame;
-            _appContext.CameraLiveViewManager.StopLiveView();
-        }
-
-        private void OnGotLiveViewFrame(object sender, GotLiveViewFrameEventArgs e)
-        {
-            LiveViewImage = e.BitmapImage;
         }
 
         /// <summary>
@@ -730,7 +635,7 @@ namespace MultiProjectionAutoAlignment.ViewModels
         /// 四隅の調整をプロジェクターに適用して、完了ページへ進みます。
         /// </summary>
         /// <returns>非同期タスク。</returns>
-        public async Task ApplyCommandExecuteAsync()
+        private async Task ApplyCommandExecuteAsync()
         {
             var adjuster = FourCornerAdjuster;
             var progress = new Progress<int>();

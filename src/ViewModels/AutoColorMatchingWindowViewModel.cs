@@ -1,14 +1,10 @@
 using MultiProjectionAutoAlignment.Languages;
-using MultiProjectionAutoAlignment.Logger;
 using MultiProjectionAutoAlignment.Models.ApplicationLayer;
 using MultiProjectionAutoAlignment.Models.DomainLayer;
 using MultiProjectionAutoAlignment.Models.DomainLayer.ColorMatching;
 using MultiProjectionAutoAlignment.Models.InfrastructureLayer;
-using MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera;
 using MultiProjectionAutoAlignment.MVVMUtilities;
-using MultiProjectionAutoAlignment.Utilities;
 using MultiProjectionAutoAlignment.ViewModelUtilities;
-using MultiProjectionAutoAlignment.ViewUtilities;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -24,20 +20,15 @@ namespace MultiProjectionAutoAlignment.ViewModels
     /// スタック・タイル: DeviceDetectionPage → AutoColorMatchingPage → ManuialColorMatchingPage
     /// 調整ファイル:     LoadProjectorForTweakPage → ManuialColorMatchingPage
     /// </remarks>
-    public class AutoColorMatchingWindowViewModel : BindableBase, IDisposable
+    public class AutoColorMatchingWindowViewModel : LiveViewWindowViewModelBase
     {
         #region Field
 
-        private readonly ILogger _logger;
-        private readonly IDialogHelper _dialogHelper;
         private readonly AutoColorMatchingContext _appContext;
         private readonly ProjectorDictionary _projectorDictionary = new ProjectorDictionary();
         private readonly object _projectorsMutex = new object();
-        /// <summary> ライブビュー中のカメラ（停止中は null） </summary>
-        private ICamera _liveViewCamera;
         /// <summary> 開いた調整ファイルの内容 </summary>
         private LastProjectorConfiguration _tweakFile;
-        private bool _disposed;
 
         #endregion
 
@@ -60,21 +51,17 @@ namespace MultiProjectionAutoAlignment.ViewModels
         /// <param name="mode">色補正のモード</param>
         /// <param name="dialogHelper">ダイアログ表示に使用するクラス</param>
         internal AutoColorMatchingWindowViewModel(AutoColorMatchingMode mode, IDialogHelper dialogHelper)
+            : base(dialogHelper)
         {
-            _logger = LoggerFactory.GetLoggerInstance();
-            _dialogHelper = dialogHelper ?? throw new ArgumentNullException(nameof(dialogHelper));
             _appContext = new AutoColorMatchingContext();
             _appContext.SetColorMatchingMode(mode);
 
-            ProgressWindowRequest = new InteractionRequest<Notification>();
             GoToAutoColorMatchingPageRequest = new InteractionRequest<Notification>();
             GoToManuialColorMatchingPageRequest = new InteractionRequest<Notification>();
 
             // DeviceDetectionPage
             Projectors = new ObservableCollection<ProjectorInfoForColorMatching>();
             MeasuredProjectors = new ProjectorInfoForColorMatching[0];
-            CameraSelector = new CameraSelector();
-            CameraSelector.SelectedCameraChanged += OnSelectedCameraChanged;
             SearchCommand = new DelegateCommand(SearchCommandExecute);
             MeasurementCommand = new DelegateCommand(async () => await MeasurementCommandExecuteAsync());
             DetectionNextCommand = new DelegateCommand(DetectionNextCommandExecute, () => 0 < MeasuredProjectors.Length);
@@ -94,35 +81,19 @@ namespace MultiProjectionAutoAlignment.ViewModels
             FileSaveCommand = new DelegateCommand(FileSaveCommandExecute);
             FileOpenCommand = new DelegateCommand(FileOpenCommandExecute);
             // LoadProjectorForTweakPage
-            TweakFileProjectors = new LastProjectorConfigurationInfo[0];
             TweakFileOpenCommand = new DelegateCommand(TweakFileOpenCommandExecute);
             TweakFileNextCommand = new DelegateCommand(TweakFileNextCommandExecute, () => _tweakFile != null);
 
             _appContext.DetectProjector.ProjectorDetected += OnProjectorDetected;
         }
 
-        ~AutoColorMatchingWindowViewModel()
+        protected override void Dispose(bool disposing)
         {
-            Dispose(false);
-        }
-
-        public void Dispose()
-        {
-            Dispose(true);
-            GC.SuppressFinalize(this);
-        }
-
-        protected virtual void Dispose(bool disposing)
-        {
-            if (_disposed) return;
-            _disposed = true;
             // 検出イベントは単一の購読者にしか通知されないため、必ず購読を解除する
             _appContext.DetectProjector.ProjectorDetected -= OnProjectorDetected;
+            base.Dispose(disposing);
             if (disposing)
             {
-                CameraSelector.SelectedCameraChanged -= OnSelectedCameraChanged;
-                StopLiveView();
-                CameraSelector.Dispose();
                 _appContext.Dispose();
             }
         }
@@ -133,7 +104,6 @@ namespace MultiProjectionAutoAlignment.ViewModels
 
         public InteractionRequest<Notification> WarningMessageRequest => _dialogHelper.WarningMessageRequest;
         public InteractionRequest<Notification> NormalMessageRequest => _dialogHelper.NormalMessageRequest;
-        public InteractionRequest<Notification> ProgressWindowRequest { get; }
 
         /// <summary> 各ページへの遷移要求 </summary>
         public InteractionRequest<Notification> GoToAutoColorMatchingPageRequest { get; }
@@ -142,9 +112,6 @@ namespace MultiProjectionAutoAlignment.ViewModels
         #endregion
 
         #region Common
-
-        /// <summary> 色補正のモード </summary>
-        public AutoColorMatchingMode ColorMatchingMode => _appContext.ColorMatchingMode;
 
         /// <summary> 色補正を行うクラス </summary>
         private IColorMatching ColorMatching => _appContext.ColorMatching;
@@ -171,17 +138,6 @@ namespace MultiProjectionAutoAlignment.ViewModels
             DetectionNextCommand.RaiseCanExecuteChanged();
         }
 
-        /// <summary>
-        /// プログレスウィンドウを表示します。
-        /// </summary>
-        private void ShowProgressModalWindow(string message, Task task, Progress<int> progress, CancellationTokenSource cts)
-        {
-            ProgressWindowRequest.Raise(new Notification
-            {
-                Content = new ProgressWindowParameter(message, task, progress, cts)
-            });
-        }
-
         #endregion
 
         #region DeviceDetectionPage
@@ -198,31 +154,7 @@ namespace MultiProjectionAutoAlignment.ViewModels
         /// <summary> 色調整ページへ進むコマンド（計測後に有効） </summary>
         public DelegateCommand DetectionNextCommand { get; }
 
-        /// <summary> カメラの選択 </summary>
-        public CameraSelector CameraSelector { get; }
-
-        private object _liveViewImage;
-        /// <summary> ライブビューの画像（ImageSource） </summary>
-        public object LiveViewImage
-        {
-            get { return _liveViewImage; }
-            private set { SetProperty(ref _liveViewImage, value); }
-        }
-
-        private int _liveViewBrightness;
-        /// <summary> ライブビューの明るさ（露出補正、1/3 段単位） </summary>
-        public int LiveViewBrightness
-        {
-            get { return _liveViewBrightness; }
-            set
-            {
-                if (!SetProperty(ref _liveViewBrightness, value) || _liveViewCamera == null)
-                {
-                    return;
-                }
-                _appContext.CameraLiveViewManager.OnChangedExposureCompensation(this, new ApplyExposureCompensationToLiveViewEventArgs(new Rational(value, 3)));
-            }
-        }
+        protected override CameraLiveViewManager CameraLiveViewManager => _appContext.CameraLiveViewManager;
 
         private void SearchCommandExecute()
         {
@@ -263,38 +195,6 @@ namespace MultiProjectionAutoAlignment.ViewModels
             var model = _projectorDictionary.GetProjectorInfo(row.Projector.ProductCode ?? string.Empty);
             row.IsSupported = model.Series != Series.Unsupported && row.Projector.RomVersion != null
                 && new ProjectorFirmVersion(row.Projector.RomVersion).IsNewerThan(model.ValidFirmVer);
-        }
-
-        private void OnSelectedCameraChanged(object sender, SelectedCameraChangedEventArgs e)
-        {
-            StopLiveView();
-            if (CameraSelector.SelectedCamera != null)
-            {
-                StartLiveView(CameraSelector.SelectedCamera);
-            }
-        }
-
-        private void StartLiveView(ICamera camera)
-        {
-            _appContext.CameraLiveViewManager.GotLiveViewFrame += OnGotLiveViewFrame;
-            _appContext.CameraLiveViewManager.StartLiveViewBitmapImage(camera);
-            _liveViewCamera = camera;
-        }
-
-        private void StopLiveView()
-        {
-            if (_liveViewCamera == null)
-            {
-                return;
-            }
-            _liveViewCamera = null;
-            _appContext.CameraLiveViewManager.GotLiveViewFrame -= OnGotLiveViewFrame;
-            _appContext.CameraLiveViewManager.StopLiveView();
-        }
-
-        private void OnGotLiveViewFrame(object sender, GotLiveViewFrameEventArgs e)
-        {
-            LiveViewImage = e.BitmapImage;
         }
 
         /// <summary>
@@ -531,7 +431,7 @@ namespace MultiProjectionAutoAlignment.ViewModels
         public DelegateCommand FileOpenCommand { get; }
 
         /// <summary> 微調整の対象のプロジェクター </summary>
-        public ProjectorInfoForColorMatching[] TweakTargets => MeasuredProjectors.Where(b => b.Checked).ToArray();
+        private ProjectorInfoForColorMatching[] TweakTargets => MeasuredProjectors.Where(b => b.Checked).ToArray();
 
         private void OnTweakTargetChanged(object sender, EventArgs e)
         {
@@ -666,7 +566,7 @@ namespace MultiProjectionAutoAlignment.ViewModels
         private const string TweakFileFilter = "Tweak file(*.bin)|*.bin";
 
         /// <summary> 開いた調整ファイルに記録されたプロジェクター </summary>
-        public LastProjectorConfigurationInfo[] TweakFileProjectors { get; private set; }
+        public LastProjectorConfigurationInfo[] TweakFileProjectors => _tweakFile?.ProjectorInfos ?? new LastProjectorConfigurationInfo[0];
 
         /// <summary> 調整ファイルを開くコマンド </summary>
         public DelegateCommand TweakFileOpenCommand { get; }
@@ -710,7 +610,6 @@ namespace MultiProjectionAutoAlignment.ViewModels
                 return false;
             }
             _tweakFile = file;
-            TweakFileProjectors = file.ProjectorInfos;
             RaisePropertyChanged(nameof(TweakFileProjectors));
             TweakFileNextCommand.RaiseCanExecuteChanged();
             return true;
@@ -720,7 +619,7 @@ namespace MultiProjectionAutoAlignment.ViewModels
         /// 調整ファイルのプロジェクターを検出済みのプロジェクターと照合し、ファイルの値をプロジェクターに設定します。
         /// </summary>
         /// <returns>設定できた場合は true。見つからないプロジェクターがあれば警告して false</returns>
-        internal bool ApplyTweakFile()
+        private bool ApplyTweakFile()
         {
             var rows = new ProjectorInfoForColorMatching[_tweakFile.ProjectorInfos.Length];
             for (int i = 0; i < rows.Length; i++)

@@ -5,13 +5,11 @@ using System;
 namespace MultiProjectionAutoAlignment.ViewModels
 {
     /// <summary>
-    /// プロジェクター調整値ファイル画面のプロジェクター一覧の1行
+    /// プロジェクター調整値ファイル画面のプロジェクター一覧の1行（Checked は保存対象としてチェックされているか）
     /// </summary>
-    public class ProjectorInfoForProjectorAdjustmentFile : BindableBase
+    public class ProjectorInfoForProjectorAdjustmentFile : ProjectorInfoBase
     {
-        private bool _checked;
         private bool _isEnabled;
-        private PowerStatus? _power;
 
         /// <summary>
         /// Checkedプロパティが変更されたときに発生するイベント
@@ -23,28 +21,8 @@ namespace MultiProjectionAutoAlignment.ViewModels
         /// </summary>
         /// <param name="projector">プロジェクター</param>
         public ProjectorInfoForProjectorAdjustmentFile(Projector projector)
+            : base(projector)
         {
-            this.Projector = projector ?? throw new ArgumentNullException(nameof(projector));
-        }
-
-        /// <summary>
-        /// プロジェクター
-        /// </summary>
-        public Projector Projector { get; }
-
-        /// <summary>
-        /// 保存対象としてチェックされているか
-        /// </summary>
-        public bool Checked
-        {
-            get { return _checked; }
-            set
-            {
-                if (SetProperty(ref _checked, value))
-                {
-                    ProjectorLayoutAssginChanged?.Invoke(this, new DataEventArgs<ProjectorInfoForProjectorAdjustmentFile>(this));
-                }
-            }
         }
 
         /// <summary>
@@ -56,13 +34,9 @@ namespace MultiProjectionAutoAlignment.ViewModels
             set { SetProperty(ref _isEnabled, value); }
         }
 
-        /// <summary>
-        /// 電源状態
-        /// </summary>
-        public PowerStatus? Power
+        protected override void OnCheckedChanged()
         {
-            get { return _power; }
-            set { SetProperty(ref _power, value); }
+            ProjectorLayoutAssginChanged?.Invoke(this, new DataEventArgs<ProjectorInfoForProjectorAdjustmentFile>(this));
         }
     }
 }

@@ -2,14 +2,12 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Threading;
 using System.Threading.Tasks;
 using MultiProjectionAutoAlignment.Languages;
 using MultiProjectionAutoAlignment.Models.ApplicationLayer;
 using MultiProjectionAutoAlignment.Models.DomainLayer;
 using MultiProjectionAutoAlignment.Models.InfrastructureLayer;
 using MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera;
-using MultiProjectionAutoAlignment.Properties;
 using MultiProjectionAutoAlignment.Tests.Support;
 using MultiProjectionAutoAlignment.ViewModels;
 using OpenCvSharp;
@@ -40,9 +38,7 @@ namespace MultiProjectionAutoAlignment.Tests
                 // The pictures the run takes: the exposure, then each projector's markers (the second seen 20 px to the right).
                 string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "auto-alignment-window-tests")).FullName;
                 FileCamera camera = FileCamera.CreateCameraForTest();
-                camera.AddImage(Picture(folder, "window0.png", false, 0));
-                camera.AddImage(Picture(folder, "window1.png", true, 0));
-                camera.AddImage(Picture(folder, "window2.png", true, 20));
+                Array.ForEach(TestPictures.AlignmentRun(folder, 1, ToCamera(0), ToCamera(20)), camera.AddImage);
 
                 viewModel.StackSpecifiedCommand.Execute();
                 ProjectorInfoForAutoAlignment[] rows = Detect(viewModel, "SA010002", "SA010003");
@@ -114,56 +110,16 @@ namespace MultiProjectionAutoAlignment.Tests
         /// </summary>
         private static ProjectorInfoForAutoAlignment[] Detect(AutoAlignmentWindowViewModel viewModel, params string[] serials)
         {
-            string address = Settings.Default.DiscoveryAddress;
-            Settings.Default.DiscoveryAddress = "127.0.10.255";
-            DetectProjector.Instance.StartService();
-            try
-            {
-                for (int i = 0; i < 200; i++)
-                {
-                    ProjectorInfoForAutoAlignment[] rows = serials.Select(s => viewModel.Projectors.ToArray().FirstOrDefault(b => b.Projector.EqualProjectorSerialNumber(s))).ToArray();
-                    if (rows.All(b => b != null && b.IsEnabled))
-                    {
-                        return rows;
-                    }
-                    if (i % 10 == 0 && rows.Contains(null))
-                    {
-                        viewModel.DetectProjectorCommand.Execute();
-                    }
-                    Thread.Sleep(100);
-                }
-                throw new TimeoutException("stand-ins not detected");
-            }
-            finally
-            {
-                DetectProjector.Instance.StopService();
-                Settings.Default.DiscoveryAddress = address;
-            }
+            ProjectorInfoForAutoAlignment[] rows = null;
+            Func<ProjectorInfoForAutoAlignment[]> find = () => serials.Select(s => viewModel.Projectors.ToArray().FirstOrDefault(b => b.Projector.EqualProjectorSerialNumber(s))).ToArray();
+            bool found = TestDiscovery.Run("127.0.10.255", () => { if (find().Contains(null)) viewModel.DetectProjectorCommand.Execute(); },
+                () => (rows = find()).All(b => b != null && b.IsEnabled));
+            return found ? rows : throw new TimeoutException("stand-ins not detected");
         }
 
         /// <summary>
-        /// A camera picture of a projector's screen (1920x1200 panel seen at half size from (160 + shift, 100)):
-        /// grey for the exposure, or the markers the program draws.
+        /// Panel to camera: the panel seen at half size from (160 + shift, 100).
         /// </summary>
-        private static string Picture(string folder, string name, bool markers, int shift)
-        {
-            using (var panel = new Mat(1200, 1920, MatType.CV_8UC1, Scalar.All(markers ? 0 : 180)))
-            using (var toCamera = Cv2.GetAffineTransform(new[] { new Point2f(0, 0), new Point2f(1920, 0), new Point2f(0, 1200) },
-                new[] { new Point2f(160 + shift, 100), new Point2f(1120 + shift, 100), new Point2f(160 + shift, 700) }))
-            using (var picture = new Mat())
-            {
-                if (markers)
-                {
-                    foreach (System.Drawing.Rectangle b in CalcHomographyByMarker.GetMarkerRectangles(new System.Drawing.Size(1920, 1200)).ToArray())
-                    {
-                        Cv2.Rectangle(panel, new Rect(b.X, b.Y, b.Width, b.Height), Scalar.All(255), -1);
-                    }
-                }
-                Cv2.WarpAffine(panel, picture, toCamera, new Size(1280, 800));
-                string path = Path.Combine(folder, name);
-                Cv2.ImWrite(path, picture);
-                return path;
-            }
-        }
+        private static Mat ToCamera(int shift) => TestPictures.ToCamera(160 + shift, 100, 1120 + shift, 100, 1120 + shift, 700, 160 + shift, 700);
     }
 }

@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -9,10 +7,8 @@ using MultiProjectionAutoAlignment.Languages;
 using MultiProjectionAutoAlignment.Models.ApplicationLayer;
 using MultiProjectionAutoAlignment.Models.InfrastructureLayer;
 using MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera;
-using MultiProjectionAutoAlignment.MVVMUtilities;
 using MultiProjectionAutoAlignment.Tests.Support;
 using MultiProjectionAutoAlignment.ViewModels;
-using MultiProjectionAutoAlignment.ViewModelUtilities;
 using OpenCvSharp;
 using ProjectorStandIn;
 using Xunit;
@@ -41,13 +37,11 @@ namespace MultiProjectionAutoAlignment.Tests
             using (var viewModel = new AutoColorMatchingWindowViewModel(AutoColorMatchingMode.Stack, dialog))
             {
                 // Each projector's white, then black, as the measurement captures them.
-                var directory = new ApplicationPicturesDirectory();
-                string folder = Path.GetDirectoryName(directory.CreateImageFileName(ImageFormat.Jpeg));
-                Array.ForEach(directory.SearchPictures(), File.Delete);
+                string folder = TestPictures.EmptyPicturesFolder();
                 string[] pictures =
                 {
-                    Picture(folder, "color1.png", new Rect(40, 20, 240, 160), new Scalar(160, 140, 120)), Picture(folder, "color2.png", new Rect(), Scalar.All(10)),
-                    Picture(folder, "color3.png", new Rect(60, 30, 240, 160), new Scalar(240, 210, 200)), Picture(folder, "color4.png", new Rect(), Scalar.All(10)),
+                    TestPictures.Area(folder, "color1.png", new Rect(40, 20, 240, 160), new Scalar(160, 140, 120)), TestPictures.Area(folder, "color2.png", new Rect(), Scalar.All(10)),
+                    TestPictures.Area(folder, "color3.png", new Rect(60, 30, 240, 160), new Scalar(240, 210, 200)), TestPictures.Area(folder, "color4.png", new Rect(), Scalar.All(10)),
                 };
                 try
                 {
@@ -110,35 +104,6 @@ namespace MultiProjectionAutoAlignment.Tests
                 Assert.Empty(viewModel.MeasuredProjectors);
             }
             File.Delete(file);
-        }
-
-        private static string Picture(string folder, string name, Rect area, Scalar color)
-        {
-            string path = Path.Combine(folder, name);
-            using (var picture = new Mat(200, 320, MatType.CV_8UC3, Scalar.All(10)))
-            {
-                picture.Rectangle(area, color, -1);
-                Cv2.ImWrite(path, picture);
-            }
-            return path;
-        }
-
-        /// <summary>
-        /// Records the warnings instead of showing them and answers every message with OK.
-        /// </summary>
-        private sealed class RecordingDialogHelper : IDialogHelper
-        {
-            public List<string> Warnings { get; } = new List<string>();
-            public InteractionRequest<Notification> WarningMessageRequest { get; } = new InteractionRequest<Notification>();
-            public InteractionRequest<Notification> NormalMessageRequest { get; } = new InteractionRequest<Notification>();
-            public InteractionRequest<Notification> ConfirmOkCancelRequest { get; } = new InteractionRequest<Notification>();
-            public InteractionRequest<Notification> ConfirmYesNoRequest { get; } = new InteractionRequest<Notification>();
-            public void ShowWarningMessageDialog(string message) => Warnings.Add(message);
-            public void ShowUnsupportedOperationMessageDialog(Projector projector) => Warnings.Add(projector.ToString());
-            public bool ShowTurnOnPowerConfirmDialog() => true;
-            public bool ShowTurnOffPowerConfirmDialog() => true;
-            public bool TerminateConfirmDialog() => true;
-            public bool ShowMessageDialog(string message) => true;
         }
     }
 }

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using EdsdkLib;
 using MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera;
+using MultiProjectionAutoAlignment.Tests.Support;
 using MultiProjectionAutoAlignment.Utilities;
 using Xunit;
 using static EdsdkLib.Edsdk;
@@ -17,9 +17,7 @@ namespace MultiProjectionAutoAlignment.Tests
         [Fact]
         public void FileCameraReplaysPicturesInNameOrderThenFailsWithFileOpenError()
         {
-            var directory = new ApplicationPicturesDirectory();
-            string folder = Path.GetDirectoryName(directory.CreateImageFileName(ImageFormat.Jpeg));
-            Array.ForEach(directory.SearchPictures(), File.Delete);
+            string folder = TestPictures.EmptyPicturesFolder();
             // Written in reverse so that name order, not creation order, is what is checked.
             string second = Path.Combine(folder, "b.jpeg"), first = Path.Combine(folder, "A.jpeg");
             File.WriteAllText(second, "2");

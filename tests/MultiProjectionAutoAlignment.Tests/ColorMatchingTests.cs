@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Threading;
 using MultiProjectionAutoAlignment.Models.ApplicationLayer;
 using MultiProjectionAutoAlignment.Models.DomainLayer;
@@ -18,11 +17,9 @@ namespace MultiProjectionAutoAlignment.Tests
     /// <summary>
     /// Two stand-in projectors on 127.0.7.2 (the reference, dimmer) and 127.0.7.3 (brighter).
     /// </summary>
-    public sealed class ColorStandIns : IDisposable
+    public sealed class ColorStandIns : StandInFixture
     {
-        public StandInProjector[] StandIns { get; } = { StandInProjector.Start(IPAddress.Parse("127.0.7.2")), StandInProjector.Start(IPAddress.Parse("127.0.7.3")) };
-
-        public void Dispose() => Array.ForEach(StandIns, s => s.Dispose());
+        public ColorStandIns() : base("127.0.7.2", "127.0.7.3") { }
     }
 
     /// <summary>
@@ -41,19 +38,19 @@ namespace MultiProjectionAutoAlignment.Tests
 
         private readonly StandInProjector[] _standIns;
         private readonly Projector[] _projectors;
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "color-matching-tests");
+        private readonly string _folder;
 
         public ColorMatchingTests(ColorStandIns standIns)
         {
             TestLanguageResource.Install();
             _standIns = standIns.StandIns;
+            _folder = standIns.Folder;
             _projectors = _standIns.Select(s => new Projector(s.Address)).ToArray();
             foreach (var projector in _projectors)
             {
                 projector.UpdateProjectorSerialNumber();
                 projector.FetchStartupInfo();
             }
-            Directory.CreateDirectory(_folder);
         }
 
         [Theory]
@@ -154,15 +151,6 @@ namespace MultiProjectionAutoAlignment.Tests
             return context;
         }
 
-        private string Picture(string name, Rect area, Scalar color)
-        {
-            var path = Path.Combine(_folder, name);
-            using (var picture = new Mat(200, 320, MatType.CV_8UC3, Ambient))
-            {
-                picture.Rectangle(area, color, -1);
-                Cv2.ImWrite(path, picture);
-            }
-            return path;
-        }
+        private string Picture(string name, Rect area, Scalar color) => TestPictures.Area(_folder, name, area, color);
     }
 }

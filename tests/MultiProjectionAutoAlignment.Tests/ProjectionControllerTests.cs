@@ -1,15 +1,11 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using System.Net;
 using MultiProjectionAutoAlignment.Models.ApplicationLayer;
 using MultiProjectionAutoAlignment.Models.DomainLayer;
 using MultiProjectionAutoAlignment.Models.InfrastructureLayer;
-using MultiProjectionAutoAlignment.MVVMUtilities;
 using MultiProjectionAutoAlignment.Tests.Support;
 using MultiProjectionAutoAlignment.ViewModels;
-using MultiProjectionAutoAlignment.ViewModelUtilities;
 using ProjectorStandIn;
 using Xunit;
 
@@ -18,31 +14,13 @@ namespace MultiProjectionAutoAlignment.Tests
     /// <summary>
     /// Two stand-in projectors on 127.0.9.2 and 127.0.9.3, shared by the tests of this class.
     /// </summary>
-    public sealed class ControllerStandIns : IDisposable
+    public sealed class ControllerStandIns : StandInFixture
     {
-        public StandInProjector[] StandIns { get; } = { StandInProjector.Start(IPAddress.Parse("127.0.9.2")), StandInProjector.Start(IPAddress.Parse("127.0.9.3")) };
-
-        public void Dispose() => Array.ForEach(StandIns, b => b.Dispose());
+        public ControllerStandIns() : base("127.0.9.2", "127.0.9.3") { }
     }
 
     public class ProjectionControllerTests : IClassFixture<ControllerStandIns>
     {
-        /// <summary> Records the warnings; every confirmation is accepted. </summary>
-        private sealed class RecordingDialogHelper : IDialogHelper
-        {
-            public List<string> Warnings { get; } = new List<string>();
-            public InteractionRequest<Notification> WarningMessageRequest => null;
-            public InteractionRequest<Notification> NormalMessageRequest => null;
-            public InteractionRequest<Notification> ConfirmOkCancelRequest => null;
-            public InteractionRequest<Notification> ConfirmYesNoRequest => null;
-            public void ShowWarningMessageDialog(string message) => Warnings.Add(message);
-            public void ShowUnsupportedOperationMessageDialog(Projector projector) => Warnings.Add(projector.ToString());
-            public bool ShowTurnOnPowerConfirmDialog() => true;
-            public bool ShowTurnOffPowerConfirmDialog() => true;
-            public bool TerminateConfirmDialog() => true;
-            public bool ShowMessageDialog(string message) => true;
-        }
-
         private readonly StandInProjector[] _standIns;
         private readonly RecordingDialogHelper _dialog = new RecordingDialogHelper();
         private readonly ProjectionControllerContext _context;

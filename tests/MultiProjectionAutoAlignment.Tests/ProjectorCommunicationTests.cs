@@ -2,9 +2,9 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Net;
-using System.Threading;
 using MultiProjectionAutoAlignment.Models.InfrastructureLayer;
 using MultiProjectionAutoAlignment.Properties;
+using MultiProjectionAutoAlignment.Tests.Support;
 using ProjectorStandIn;
 using Xunit;
 
@@ -23,24 +23,13 @@ namespace MultiProjectionAutoAlignment.Tests
         {
             using var first = StandInProjector.Start(Ip(2));
             using var second = StandInProjector.Start(Ip(3));
-            Settings.Default.DiscoveryAddress = "127.0.3.255";
             Settings.Default.DiscoveryPort = StandInProjector.DefaultDiscoveryPort;
             var detector = DetectProjector.Instance;
-            Assert.True(detector.StartService());
-            try
-            {
-                detector.SendDiscovery();
-                for (int i = 0; i < 100 && detector.SearchDetectedProjectorBySerialNumber("SA003003") == null; i++)
-                {
-                    Thread.Sleep(100);
-                }
-                Assert.Equal(Ip(2), detector.SearchDetectedProjectorBySerialNumber("SA003002")?.ProjectorIPAddress);
-                Assert.Equal(Ip(3), detector.SearchDetectedProjectorBySerialNumber("SA003003")?.ProjectorIPAddress);
-            }
-            finally
-            {
-                detector.StopService();
-            }
+
+            TestDiscovery.Run("127.0.3.255", () => detector.SendDiscovery(), () => detector.SearchDetectedProjectorBySerialNumber("SA003003") != null);
+
+            Assert.Equal(Ip(2), detector.SearchDetectedProjectorBySerialNumber("SA003002")?.ProjectorIPAddress);
+            Assert.Equal(Ip(3), detector.SearchDetectedProjectorBySerialNumber("SA003003")?.ProjectorIPAddress);
         }
 
         [Fact]

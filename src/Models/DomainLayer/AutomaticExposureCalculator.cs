@@ -44,11 +44,8 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
             if (projectors == null) { throw new ArgumentNullException(nameof(projectors)); }
             var progressReport = new ProgressReport(0, 100, progress);
 
-            foreach (Projector projector in projectors)
-            {
-                _testPatternProjection.FillScreen(projector, Color.White);
-                projector.DrawPattern.Flip();
-            }
+            // 全プロジェクターを白画面にして撮影する
+            _testPatternProjection.TestPatternProjectionForCheckWhiteBalance(projectors);
             try
             {
                 // 0 は自動

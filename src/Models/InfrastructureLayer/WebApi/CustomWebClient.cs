@@ -4,19 +4,14 @@ using System.Net;
 namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.WebApi
 {
     /// <summary>
-    /// タイムアウトを指定できる <see cref="WebClient"/> です。
+    /// 要求にタイムアウトを設定する <see cref="WebClient"/> です。
     /// </summary>
     public class CustomWebClient : WebClient
     {
         /// <summary>
         /// 要求のタイムアウト (ミリ秒)
         /// </summary>
-        public int Timeout { get; set; }
-
-        public CustomWebClient()
-        {
-            this.Timeout = 5000;
-        }
+        private const int TimeoutMilliseconds = 5000;
 
         /// <summary>
         /// 既定のインスタンスを作成します。
@@ -31,7 +26,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.WebApi
             WebRequest request = base.GetWebRequest(address);
             if (request != null)
             {
-                request.Timeout = this.Timeout;
+                request.Timeout = TimeoutMilliseconds;
             }
             return request;
         }
