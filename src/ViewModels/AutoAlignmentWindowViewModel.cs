@@ -4,6 +4,7 @@ using MultiProjectionAutoAlignment.Models.DomainLayer;
 using MultiProjectionAutoAlignment.Models.InfrastructureLayer;
 using MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera;
 using MultiProjectionAutoAlignment.MVVMUtilities;
+using MultiProjectionAutoAlignment.Utilities;
 using MultiProjectionAutoAlignment.ViewModelUtilities;
 using System;
 using System.Collections.ObjectModel;
@@ -74,7 +75,7 @@ namespace MultiProjectionAutoAlignment.ViewModels
             GoToCompletePageRequest = new InteractionRequest<Notification>();
 
             // 共通
-            TerminateCommand = new DelegateCommand(TerminateCommandExecute);
+            TerminateCommand = new DelegateCommand(async () => await TerminateCommandExecuteAsync());
             // StackAlignmentPage
             StackFourCornerCommand = new DelegateCommand(() => SelectStackMode(AutoAlignmentMode.StackFourCorner));
             StackSpecifiedCommand = new DelegateCommand(() => SelectStackMode(AutoAlignmentMode.StackSpecified));
@@ -148,7 +149,8 @@ namespace MultiProjectionAutoAlignment.ViewModels
         /// <summary>
         /// 確認のうえ、変更したプロジェクターのパラメーターを元に戻してウィンドウを閉じます。
         /// </summary>
-        private void TerminateCommandExecute()
+        /// <returns>非同期タスク。</returns>
+        public async Task TerminateCommandExecuteAsync()
         {
             if (!_dialogHelper.TerminateConfirmDialog())
             {
@@ -159,6 +161,12 @@ namespace MultiProjectionAutoAlignment.ViewModels
             if (_needRestore)
             {
                 _needRestore = false;
+                // 補正を終えずに閉じるので、補正前に保存したパラメーターをすべて元に戻す
+                var backup = _appContext.ProjectorParameterRepair;
+                var progress = new Progress<int>();
+                Task task = Task.Run(() => backup.RestoreParameterAtExit(new ProgressReport(0, 100, progress), CancellationToken.None));
+                ShowProgressModalWindow(LanguageResource.Instance.Messge_NowTerminateAdjustment, task, progress, null);
+                await task;
                 _appContext.AutoAdjuster.RestoreProjectorParameter();
             }
             WindowCloseRequest.Raise(null);

@@ -263,7 +263,7 @@ namespace MultiProjectionAutoAlignment.ViewModels
 
         /// <summary>
         /// 計測で検出した投影領域のプレビュー（<see cref="Models.DomainLayer.ColorMatching.LabelImage"/>。選択したプロジェクターの領域を赤で示す）。
-        /// WPF の画像を持つため、プレビューを表示するページに入るまでは作らない（null）。
+        /// WPF の画像を持つため、プレビューを表示するページに入るまでは作らない（null）。計測のラベル画像がないときも作らない。
         /// </summary>
         public object LabelImage { get; private set; }
 
@@ -644,7 +644,11 @@ namespace MultiProjectionAutoAlignment.ViewModels
                 ColorMatching.SetTweakParamFromBinaryFile(row.Projector, rows.Length, row.ColorMatchingId, true);
             }
             SetMeasuredProjectors(rows);
-            OpenLabelImage();
+            // 計測していない（ラベル画像がない）ときは、プレビューを作らない
+            if (ColorMatching.HasLabelImages)
+            {
+                OpenLabelImage();
+            }
             rows[0].Checked = true;
             return true;
         }

@@ -61,6 +61,65 @@ namespace MultiProjectionAutoAlignment.Tests
             }
         }
 
+        [Theory]
+        [InlineData(AutoAlignmentMode.Tile)]
+        [InlineData(AutoAlignmentMode.StackFourCorner)]
+        public async Task QuittingAFailedRunGivesTheProjectorsBackWhatTheyHeldBefore(AutoAlignmentMode mode)
+        {
+            string[] keys = { "INPUT", "EB", "EB_L_WD", "EB_R_WD", "EB_U_WD", "EB_D_WD", "IMAGE", "SHARP", "DCONT", "KSSW", "HKS", "VKS", "4CNR", "TPTN" };
+            var dialog = new RecordingDialogHelper();
+            using (var first = StandInProjector.Start(IPAddress.Parse("127.0.10.2")))
+            using (var second = StandInProjector.Start(IPAddress.Parse("127.0.10.3")))
+            using (var viewModel = new AutoAlignmentWindowViewModel(new ReadjustmentSettingInformation(mode), dialog))
+            {
+                StandInProjector[] standIns = { first, second };
+                first.Values["KSSW"] = "4CNR";
+                first.Values["4CNR"] = "12,-8,-6,4,-10,-6,8,10";
+                second.Values["KSSW"] = "KSTN";
+                second.Values["HKS"] = "5";
+                second.Values["VKS"] = "-7";
+                second.Values["EB"] = "ON";
+                second.Values["EB_L_WD"] = "40";
+                second.Values["EB_U_WD"] = "25";
+                Func<string[][]> values = () => standIns.Select(b => keys.Select(k => b.Values[k]).ToArray()).ToArray();
+                string[][] before = values();
+
+                // The image size and the exposure, the first projector's markers, then nothing where the second one's should be.
+                string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "auto-alignment-window-tests")).FullName;
+                FileCamera camera = FileCamera.CreateCameraForTest();
+                Array.ForEach(TestPictures.AlignmentRun(folder, 2, ToCamera(0), ToCamera(2000)), camera.AddImage);
+
+                if (mode == AutoAlignmentMode.StackFourCorner)
+                {
+                    viewModel.StackFourCornerCommand.Execute();
+                }
+                ProjectorInfoForAutoAlignment[] rows = Detect(viewModel, "SA010002", "SA010003");
+                if (mode == AutoAlignmentMode.Tile)
+                {
+                    rows[0].AssignedCell = 1;
+                    rows[1].AssignedCell = 2;
+                    viewModel.HorizontalEdgeBlendWidth = 300;
+                    viewModel.EdgeBlendWidthNextCommand.Execute();
+                }
+                else
+                {
+                    Array.ForEach(rows, b => b.Checked = true);
+                    viewModel.ReferenceProjector = rows[0];
+                }
+                viewModel.CameraSelector.CameraCollection.Add(camera);
+                viewModel.CameraSelector.SelectedCamera = camera;
+
+                await Assert.ThrowsAsync<AutoAlignmentException>(() => viewModel.ExecuteCommandExecuteAsync());
+                Assert.NotEqual(before, values());
+                bool closed = false;
+                viewModel.WindowCloseRequest.Raised += (sender, e) => closed = true;
+                await viewModel.TerminateCommandExecuteAsync();
+
+                Assert.True(closed);
+                Assert.Equal(before, values());
+            }
+        }
+
         [Fact]
         public async Task ExecutingWithNoProjectorSelectedWarnsInsteadOfRunning()
         {

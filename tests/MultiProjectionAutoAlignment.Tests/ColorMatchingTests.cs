@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using MultiProjectionAutoAlignment.Models.ApplicationLayer;
 using MultiProjectionAutoAlignment.Models.DomainLayer;
+using MultiProjectionAutoAlignment.Models.DomainLayer.ColorMatching;
 using MultiProjectionAutoAlignment.Models.InfrastructureLayer;
 using MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera;
 using MultiProjectionAutoAlignment.Tests.Support;
@@ -79,8 +80,13 @@ namespace MultiProjectionAutoAlignment.Tests
         }
 
         [Fact]
-        public void TweakSendsTheLutOfTheTweakValues()
+        public void TweakSendsTheLutOfTheTweakValuesAndResetHandsTheEngineOnlyThisRunsProjectors()
         {
+            // An earlier run with a third projector left its values in every tweak folder.
+            foreach (string folder in new[] { "AdjustOutput", "SetParams", "LastSavedParams" })
+            {
+                File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(OutputFolder, "../../TweakData/Input", folder)).FullName, "ParameterPj3.bin"), "stale");
+            }
             using (var context = Measure(AutoColorMatchingMode.Tile, BrightWhite))
             {
                 context.ColorMatching.RunAdjustAsync(_projectors, 1, false, false, 0, 0, 0, new Progress<int>()).Wait();
@@ -92,6 +98,11 @@ namespace MultiProjectionAutoAlignment.Tests
                 int white = (17 * 17 * 17 - 1) * 3, red = 16 * 17 * 17 * 3;
                 Assert.All(new[] { 0.8 - lut.Data[white], 0.8 * 1.1 * 0.9 - lut.Data[white + 1], 0.8 - lut.Data[white + 2],
                     0.8 - lut.Data[red], 0.8 * 0.1 * 0.9 - lut.Data[red + 1], lut.Data[red + 2] }, d => Assert.True(Math.Abs(d) < 0.002));
+
+                context.ColorMatching.ResetTweakParam(_projectors[1], 2);
+                var tweakInput = XmlSerializerUtil.Read<TWEAK_PROJECTOR>(Path.Combine(OutputFolder, "../../TweakData/Output/TWEAK_PROJECTOR.xml"));
+                Assert.Equal(2, tweakInput.PROJECTOR_NUMBER);
+                Assert.Equal(2, tweakInput.INPUT.PARAMETERS.Length);
             }
         }
 

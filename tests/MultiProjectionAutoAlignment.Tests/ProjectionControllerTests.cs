@@ -88,6 +88,29 @@ namespace MultiProjectionAutoAlignment.Tests
         }
 
         [Fact]
+        public void AnEmptyFieldIsNotSentAndNotReported()
+        {
+            // The image modes differ, so the input area leaves the image mode empty.
+            _standIns[0].Values["IMAGE"] = "STANDARD";
+            _standIns[1].Values["IMAGE"] = "CINEMA";
+            Array.ForEach(_rows, b => b.Checked = true);
+            ProjectionControllerProjectorInfo editValues = new ProjectionControllerProjectorInfo();
+            foreach (ProjectionControllerProjectorInfo row in _rows)
+            {
+                _context.ColorSettingManager.FetchValues(row.Projector, row);
+            }
+            _context.ColorSettingManager.UpdateInputArea(_rows, editValues);
+            editValues.ColorSetting.Sharpness = 3;
+
+            _context.ColorSettingManager.SetImageMode(_rows, editValues.ColorSetting.ImageMode);
+            _context.ColorSettingManager.SetSharpness(_rows, editValues.ColorSetting.Sharpness);
+
+            Assert.Equal(new[] { "STANDARD", "CINEMA" }, _standIns.Select(b => b.Values["IMAGE"]));
+            Assert.Equal(new[] { "3", "3" }, _standIns.Select(b => b.Values["SHARP"]));
+            Assert.Empty(_dialog.Warnings);
+        }
+
+        [Fact]
         public void ProjectorThatRefusesIsReportedAndTheOtherStillGetsTheValue()
         {
             // The smaller panel of the second projector leaves a corner at 200 outside its movable area (e:000A).

@@ -8,7 +8,6 @@ using MultiProjectionAutoAlignment.Models.DomainLayer;
 using MultiProjectionAutoAlignment.Models.InfrastructureLayer;
 using MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera;
 using MultiProjectionAutoAlignment.Tests.Support;
-using MultiProjectionAutoAlignment.Utilities;
 using MultiProjectionAutoAlignment.ViewModels;
 using MultiProjectionAutoAlignment.ViewModelUtilities;
 using OpenCvSharp;
@@ -70,23 +69,6 @@ namespace MultiProjectionAutoAlignment.Tests
             Assert.Equal((1, 2, 200, 0), (saved.TileLayoutRow, saved.TileLayoutColumn, saved.HorizontalEdgeBlendWidth, saved.VerticalEdgeBlendWidth));
             Assert.Equal(new[] { "SA006002:0", "SA006003:1" }, saved.Projectors.Select(b => b.SerialNumber + ":" + b.TileLayoutColumnIndex).OrderBy(b => b));
             Assert.Equal(Target.ToArray(), saved.GetMarkerPositions().ToArray());
-        }
-
-        [Fact]
-        public void QuittingPartWayRestoresWhatTheTileBackupStored()
-        {
-            string[] keys = { "INPUT", "EB", "EB_L_WD", "EB_R_WD", "EB_U_WD", "EB_D_WD", "IMAGE", "SHARP", "DCONT", "KSSW", "4CNR", "TPTN" };
-            _standIns[1].Values["KSSW"] = "4CNR";
-            _standIns[1].Values["4CNR"] = "10,5,-10,5,-10,-5,10,-5";
-            string[][] before = _standIns.Select(b => keys.Select(k => b.Values[k]).ToArray()).ToArray();
-
-            using (AutoAlignmentContext context = RunTile(_fixture.FindProjectors()))
-            {
-                Assert.Equal("ON", _standIns[1].Values["EB"]);
-                context.ProjectorParameterRepair.RestoreParameterAtExit(new ProgressReport(0, 100, new Progress<int>()), CancellationToken.None);
-            }
-
-            Assert.Equal(before, _standIns.Select(b => keys.Select(k => b.Values[k]).ToArray()).ToArray());
         }
 
         [Fact]

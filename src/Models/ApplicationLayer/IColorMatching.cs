@@ -89,6 +89,11 @@ namespace MultiProjectionAutoAlignment.Models.ApplicationLayer
         bool ChangeTweakBinaryFile(LastProjectorConfiguration lastProjectorConfiguration, bool isChangeAdjustOutput);
 
         /// <summary>
+        /// Whether a measurement has left the label pictures that the preview of the picture areas is made from.
+        /// </summary>
+        bool HasLabelImages { get; }
+
+        /// <summary>
         /// 指定されたプロジェクタの投影輝度を計測する
         /// </summary>
         /// <param name="projectors"></param>

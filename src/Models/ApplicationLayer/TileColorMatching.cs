@@ -161,10 +161,14 @@ namespace MultiProjectionAutoAlignment.Models.ApplicationLayer
                 {
                     arguments = arguments.Concat(new[] { red, green, blue }.Select(v => v.ToString(CultureInfo.InvariantCulture))).ToArray();
                 }
+                // The folders hold only this run's projectors: an earlier run with more projectors leaves no files.
+                DirectoryUtils.SafeDeleteAllFile(_tweakInputAdjustOutputDirectory);
                 RunEngine(arguments);
                 report?.Report(50);
 
                 // The adjusted values start as both the set and the last saved tweak values.
+                DirectoryUtils.SafeDeleteAllFile(_tweakInputSetParamsDirectory);
+                DirectoryUtils.SafeDeleteAllFile(_tweakInputLastSavedParamsDirectory);
                 DirectoryUtils.SafeCopyAllFile(_tweakInputAdjustOutputDirectory, _tweakInputSetParamsDirectory, "ParameterPj");
                 DirectoryUtils.SafeCopyAllFile(_tweakInputAdjustOutputDirectory, _tweakInputLastSavedParamsDirectory, "ParameterPj");
                 for (var i = 0; i < projectors.Length; i++)
@@ -353,10 +357,16 @@ namespace MultiProjectionAutoAlignment.Models.ApplicationLayer
             try
             {
                 CreateDirectories();
-                // The file's values become the last saved values; its engine file replaces the adjustment's.
-                lastProjectorConfiguration.CreateTweakParamBinaryFile(lastProjectorConfiguration.ProjectorInfos, _tweakInputLastSavedParamsDirectory);
+                // The file's values become the set and last saved values; its engine file replaces the adjustment's.
+                // The folders then hold only the file's projectors.
+                foreach (var directory in new[] { _tweakInputSetParamsDirectory, _tweakInputLastSavedParamsDirectory })
+                {
+                    DirectoryUtils.SafeDeleteAllFile(directory);
+                    lastProjectorConfiguration.CreateTweakParamBinaryFile(lastProjectorConfiguration.ProjectorInfos, directory);
+                }
                 if (isChangeAdjustOutput)
                 {
+                    DirectoryUtils.SafeDeleteAllFile(_tweakInputAdjustOutputDirectory);
                     lastProjectorConfiguration.CreateTweakBinaryFile(_tweakInputAdjustOutputDirectory);
                 }
                 return true;
@@ -367,6 +377,9 @@ namespace MultiProjectionAutoAlignment.Models.ApplicationLayer
                 return false;
             }
         }
+
+        /// <inheritdoc/>
+        public bool HasLabelImages => Directory.Exists(_detectOutputDirectory) && Directory.EnumerateFiles(_detectOutputDirectory).Any(f => f.Contains(".tif"));
 
         /// <inheritdoc/>
         public void SetTweakParamFromBinaryFile(Projector targetProjector, int projectorNum, int projectorId, bool isChangeAdjustOutput)

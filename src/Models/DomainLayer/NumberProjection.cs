@@ -22,8 +22,11 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
             if (projector == null) { throw new ArgumentNullException(nameof(projector)); }
             UserCommandUtilities.ForceSendSetTestPattern(projector.UserCommand, TestPatternMode.RasterHalfWhite, true);
             _testPatternProjection.FillScreen(projector, Color.Black);
-            var center = new Point(projector.PanelSize.Width / 2, projector.PanelSize.Height / 2);
-            projector.DrawPattern.DrawText(number.ToString(CultureInfo.InvariantCulture), center, Color.White, true);
+            // 描画位置は文字列の左上なので、文字列の大きさの半分だけ中央から戻す
+            var text = number.ToString(CultureInfo.InvariantCulture);
+            var size = projector.DrawPattern.CalcTextSize(text, Point.Empty).Size;
+            var topLeft = new Point((projector.PanelSize.Width - size.Width) / 2, (projector.PanelSize.Height - size.Height) / 2);
+            projector.DrawPattern.DrawText(text, topLeft, Color.White, true);
             projector.DrawPattern.Flip();
         }
 

@@ -63,19 +63,19 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
         }
 
         /// <summary>
-        /// チェックされたプロジェクターのテストパターンを設定します。
+        /// チェックされたプロジェクターのテストパターンを設定します（null は変更しない）。
         /// </summary>
         public void SetTestPattern(IEnumerable<ProjectionControllerProjectorInfo> rows, TestPatternMode? mode)
         {
-            SetValue(rows, ucmd => UserCommandUtilities.SendSetTestPattern(ucmd, mode, false));
+            SetValue(rows, ucmd => mode == null || UserCommandUtilities.SendSetTestPattern(ucmd, mode, false));
         }
 
         /// <summary>
-        /// チェックされたプロジェクターの入力を設定します。
+        /// チェックされたプロジェクターの入力を設定します（null は変更しない）。
         /// </summary>
         public void SetInputSource(IEnumerable<ProjectionControllerProjectorInfo> rows, InputSourceMode? mode)
         {
-            SetValue(rows, ucmd => UserCommandUtilities.SendSetInputSource(ucmd, mode));
+            SetValue(rows, ucmd => mode == null || UserCommandUtilities.SendSetInputSource(ucmd, mode));
         }
     }
 }

@@ -48,19 +48,19 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
         }
 
         /// <summary>
-        /// 映像モードを設定します。
+        /// 映像モードを設定します（null は変更しない）。
         /// </summary>
         public void SetImageMode(IEnumerable<ProjectionControllerProjectorInfo> rows, ImageMode? mode)
         {
-            SetValue(rows, ucmd => UserCommandUtilities.SendSetImageMode(ucmd, mode));
+            SetValue(rows, ucmd => mode == null || UserCommandUtilities.SendSetImageMode(ucmd, mode));
         }
 
         /// <summary>
-        /// シャープネスを設定します。
+        /// シャープネスを設定します（null は変更しない）。
         /// </summary>
         public void SetSharpness(IEnumerable<ProjectionControllerProjectorInfo> rows, int? value)
         {
-            SetValue(rows, ucmd => UserCommandUtilities.SendSetSharpness(ucmd, value));
+            SetValue(rows, ucmd => value == null || UserCommandUtilities.SendSetSharpness(ucmd, value));
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using MultiProjectionAutoAlignment.Models.InfrastructureLayer;
 using MultiProjectionAutoAlignment.Utilities;
@@ -8,7 +9,8 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
 {
     /// <summary>
     /// スタック調整中に一時的に退避したプロジェクターのキーストーン値。
-    /// スタック調整で変更するのはキーストーンだけなので、<see cref="TemporaryKeystoneParameterBackup"/> に任せる。
+    /// スタック調整で変更するのはキーストーンとテストパターンなので、キーストーンは <see cref="TemporaryKeystoneParameterBackup"/> に任せ、
+    /// テストパターンは終了時に解除する。
     /// </summary>
     public class TemporaryStackParameterBackup : ITemporaryParameterBackup
     {
@@ -18,16 +20,22 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
         private readonly TemporaryKeystoneParameterBackup _keystoneParameterBackup = new TemporaryKeystoneParameterBackup();
 
         /// <summary>
+        /// 一時退避したプロジェクター
+        /// </summary>
+        private readonly List<Projector> _projectors = new List<Projector>();
+
+        /// <summary>
         /// 一時退避
         /// </summary>
         /// <param name="projectors">一時退避するプロジェクターリスト</param>
         public void StoreParameter(IEnumerable<Projector> projectors)
         {
             _keystoneParameterBackup.StoreParameter(projectors);
+            _projectors.AddRange(projectors.Where(b => !_projectors.Any(p => p.EqualProjectorSerialNumber(b))));
         }
 
         /// <summary>
-        /// アプリケーション終了時：調整前のキーストーン値に戻す
+        /// アプリケーション終了時：テストパターンを解除し、調整前のキーストーン値に戻す
         /// </summary>
         /// <param name="progressReport">進行状況の報告</param>
         /// <param name="ct">キャンセルトークン</param>
@@ -35,6 +43,7 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
         {
             if (progressReport == null) { throw new ArgumentNullException(nameof(progressReport)); }
             ct.ThrowIfCancellationRequested();
+            _projectors.ForEach(b => UserCommandUtilities.ForceSendSetTestPattern(b.UserCommand, TestPatternMode.TestPatternOff, wait: false));
             _keystoneParameterBackup.RestoreParameter();
             progressReport.Update(100, "RestoreParameterAtExit完了");
         }

@@ -34,7 +34,10 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
             _cameraCollectionManagerCollection = new ICameraCollectionManager[]
             {
                 new EdsCameraCollectionManager(),
+#if DEBUG
+                // 以前撮影した画像を返すデバッグ用のカメラ
                 new FileCameraCollectionManager(),
+#endif
             };
         }
 
