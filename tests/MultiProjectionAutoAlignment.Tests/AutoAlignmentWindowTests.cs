@@ -35,17 +35,12 @@ namespace MultiProjectionAutoAlignment.Tests
             using (var second = StandInProjector.Start(IPAddress.Parse("127.0.10.3")))
             using (var viewModel = new AutoAlignmentWindowViewModel(new ReadjustmentSettingInformation(AutoAlignmentMode.StackFourCorner), dialog))
             {
-                // The pictures the run takes: the exposure, then each projector's markers (the second seen 20 px to the right).
-                string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "auto-alignment-window-tests")).FullName;
-                FileCamera camera = FileCamera.CreateCameraForTest();
-                Array.ForEach(TestPictures.AlignmentRun(folder, 1, ToCamera(0), ToCamera(20)), camera.AddImage);
-
                 viewModel.StackSpecifiedCommand.Execute();
                 ProjectorInfoForAutoAlignment[] rows = Detect(viewModel, "SA010002", "SA010003");
                 Array.ForEach(rows, b => b.Checked = true);
                 viewModel.ReferenceProjector = rows[0];
-                viewModel.CameraSelector.CameraCollection.Add(camera);
-                viewModel.CameraSelector.SelectedCamera = camera;
+                // The pictures the run takes: the exposure, then each projector's markers (the second seen 20 px to the right).
+                SelectFileCamera(viewModel, 1, ToCamera(0), ToCamera(20));
 
                 await viewModel.ExecuteCommandExecuteAsync();
                 viewModel.FinishCommand.Execute();
@@ -84,11 +79,6 @@ namespace MultiProjectionAutoAlignment.Tests
                 Func<string[][]> values = () => standIns.Select(b => keys.Select(k => b.Values[k]).ToArray()).ToArray();
                 string[][] before = values();
 
-                // The image size and the exposure, the first projector's markers, then nothing where the second one's should be.
-                string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "auto-alignment-window-tests")).FullName;
-                FileCamera camera = FileCamera.CreateCameraForTest();
-                Array.ForEach(TestPictures.AlignmentRun(folder, 2, ToCamera(0), ToCamera(2000)), camera.AddImage);
-
                 if (mode == AutoAlignmentMode.StackFourCorner)
                 {
                     viewModel.StackFourCornerCommand.Execute();
@@ -106,8 +96,8 @@ namespace MultiProjectionAutoAlignment.Tests
                     Array.ForEach(rows, b => b.Checked = true);
                     viewModel.ReferenceProjector = rows[0];
                 }
-                viewModel.CameraSelector.CameraCollection.Add(camera);
-                viewModel.CameraSelector.SelectedCamera = camera;
+                // The image size and the exposure, the first projector's markers, then nothing where the second one's should be.
+                SelectFileCamera(viewModel, 2, ToCamera(0), ToCamera(2000));
 
                 await Assert.ThrowsAsync<AutoAlignmentException>(() => viewModel.ExecuteCommandExecuteAsync());
                 Assert.NotEqual(before, values());
@@ -174,6 +164,18 @@ namespace MultiProjectionAutoAlignment.Tests
             bool found = TestDiscovery.Run("127.0.10.255", () => { if (find().Contains(null)) viewModel.DetectProjectorCommand.Execute(); },
                 () => (rows = find()).All(b => b != null && b.IsEnabled));
             return found ? rows : throw new TimeoutException("stand-ins not detected");
+        }
+
+        /// <summary>
+        /// Selects a file camera that returns the pictures of an alignment run (see <see cref="TestPictures.AlignmentRun"/>).
+        /// </summary>
+        private static void SelectFileCamera(AutoAlignmentWindowViewModel viewModel, int whites, params Mat[] toCamera)
+        {
+            string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "auto-alignment-window-tests")).FullName;
+            FileCamera camera = FileCamera.CreateCameraForTest();
+            Array.ForEach(TestPictures.AlignmentRun(folder, whites, toCamera), camera.AddImage);
+            viewModel.CameraSelector.CameraCollection.Add(camera);
+            viewModel.CameraSelector.SelectedCamera = camera;
         }
 
         /// <summary>

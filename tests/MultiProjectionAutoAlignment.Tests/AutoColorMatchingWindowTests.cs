@@ -22,10 +22,6 @@ namespace MultiProjectionAutoAlignment.Tests
     /// </summary>
     public class AutoColorMatchingWindowTests
     {
-        /// <summary> Where the colour engine writes the label pictures of a measurement. </summary>
-        private static readonly string LabelFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
-            "ExampleVendor", "Multi-projection Support Software", "ColorMatching", "DetectData", "Output");
-
         public AutoColorMatchingWindowTests()
         {
             TestLanguageResource.Install();
@@ -86,7 +82,7 @@ namespace MultiProjectionAutoAlignment.Tests
                 }
 
                 // The file opened where no measurement left label pictures: the tweak page opens, without a preview, with the file's values sent.
-                Array.ForEach(Directory.GetFiles(LabelFolder, "*.tif"), File.Delete);
+                Array.ForEach(Directory.GetFiles(ColorMatchingTests.OutputFolder, "*.tif"), File.Delete);
                 using (var viewModel = new AutoColorMatchingWindowViewModel(AutoColorMatchingMode.Tweak, dialog))
                 {
                     bool navigated = false;

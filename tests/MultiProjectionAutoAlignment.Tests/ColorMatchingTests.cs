@@ -34,7 +34,8 @@ namespace MultiProjectionAutoAlignment.Tests
         /// <summary> Camera levels (B, G, R) of the two projectors' white: white minus black is R,G,B 110,130,150 and 190,200,230. </summary>
         private static readonly Scalar DimWhite = new Scalar(160, 140, 120), BrightWhite = new Scalar(240, 210, 200);
 
-        private static readonly string OutputFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+        /// <summary> Where the colour engine writes the label pictures of a measurement. </summary>
+        internal static readonly string OutputFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
             "ExampleVendor", "Multi-projection Support Software", "ColorMatching", "DetectData", "Output");
 
         private readonly StandInProjector[] _standIns;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading;
 using MultiProjectionAutoAlignment.Models.InfrastructureLayer;
 using MultiProjectionAutoAlignment.Utilities;
@@ -20,18 +19,12 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
         private readonly TemporaryKeystoneParameterBackup _keystoneParameterBackup = new TemporaryKeystoneParameterBackup();
 
         /// <summary>
-        /// 一時退避したプロジェクター
-        /// </summary>
-        private readonly List<Projector> _projectors = new List<Projector>();
-
-        /// <summary>
         /// 一時退避
         /// </summary>
         /// <param name="projectors">一時退避するプロジェクターリスト</param>
         public void StoreParameter(IEnumerable<Projector> projectors)
         {
             _keystoneParameterBackup.StoreParameter(projectors);
-            _projectors.AddRange(projectors.Where(b => !_projectors.Any(p => p.EqualProjectorSerialNumber(b))));
         }
 
         /// <summary>
@@ -43,7 +36,10 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
         {
             if (progressReport == null) { throw new ArgumentNullException(nameof(progressReport)); }
             ct.ThrowIfCancellationRequested();
-            _projectors.ForEach(b => UserCommandUtilities.ForceSendSetTestPattern(b.UserCommand, TestPatternMode.TestPatternOff, wait: false));
+            foreach (var stored in _keystoneParameterBackup.DebugCopyParameters())
+            {
+                UserCommandUtilities.ForceSendSetTestPattern(stored.Key.UserCommand, TestPatternMode.TestPatternOff, wait: false);
+            }
             _keystoneParameterBackup.RestoreParameter();
             progressReport.Update(100, "RestoreParameterAtExit完了");
         }
