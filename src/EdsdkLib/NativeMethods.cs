@@ -136,7 +136,7 @@ namespace EdsdkLib
         internal static extern Edsdk.EdsError EdsRead([In] EdsStreamRef inStreamRef, [In] ulong inReadSize, IntPtr outBuffer, out ulong outReadSize);
 
         [DllImport("EDSDK.dll")]
-        internal static extern Edsdk.EdsError EdsWrite(EdsStreamRef inStreamRef, [In] ulong inWriteSize, [In] IntPtr inBuffer, out uint outWrittenSize);
+        internal static extern Edsdk.EdsError EdsWrite(EdsStreamRef inStreamRef, [In] ulong inWriteSize, [In] IntPtr inBuffer, out ulong outWrittenSize);
 
         [DllImport("EDSDK.dll")]
         internal static extern Edsdk.EdsError EdsSeek([In] EdsStreamRef inStreamRef, [In] long inSeekOffset, [In] Edsdk.SeekOrigin inSeekOrigin);
@@ -294,15 +294,14 @@ namespace EdsdkLib
             Edsdk.EdsError err = EdsGetPropertyData(inRef, inPropertyId, inParam, size, propertyData);
 
             // Push the data we're interested in back out
-            String val = (string)Marshal.PtrToStringAnsi(propertyData);
+            String val = err == Edsdk.EdsError.EDS_ERR_OK ? (string)Marshal.PtrToStringAnsi(propertyData) : string.Empty;
 
             outPropertyData = val;
 
             //Free the memory used for the outV&pr data pointer
             Marshal.FreeHGlobal(propertyData);
 
-            // As with the other wrappers, a failed call still yields a string decoded from
-            // unfilled memory.
+            // A failed call yields an empty string instead of one decoded from unfilled memory.
             return err;
         }
         #endregion

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using EdsdkLib;
+using MultiProjectionAutoAlignment.Models.DomainLayer;
 using MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera;
 using MultiProjectionAutoAlignment.Tests.Support;
 using MultiProjectionAutoAlignment.Utilities;
@@ -63,6 +65,37 @@ namespace MultiProjectionAutoAlignment.Tests
                 Assert.Equal(253u, sdk.Properties[PropId.ExposureCompensation]);
                 Assert.Equal(new Rational(-1, 3), camera.FetchExposureCompensation());
                 Assert.Throws<ArgumentOutOfRangeException>(() => camera.SetExposureCompensation(new Rational(1, 7)));
+            }
+        }
+
+        [Fact]
+        public void LiveViewRunsOneTaskThatStopsPromptlyWhileAFrameIsBeingRaised()
+        {
+            var camera = new FileCamera("FILECAMERA", "file camera", new string[0]);
+            int frames = 0;
+            var raising = new ManualResetEventSlim();
+            // Subscribed before the manager's own handler: holds the first frame until Stop has begun.
+            camera.GotLiveViewFrame += (sender, e) =>
+            {
+                Interlocked.Increment(ref frames);
+                if (!raising.IsSet)
+                {
+                    raising.Set();
+                    Thread.Sleep(300);
+                }
+            };
+            using (var manager = new CameraLiveViewManager())
+            {
+                manager.StartLiveViewBitmap(camera);
+                // A second start leaves the running live view as it is.
+                manager.StartLiveViewBitmap(camera);
+                Assert.True(raising.Wait(5000));
+                var watch = Stopwatch.StartNew();
+                manager.StopLiveView();
+                Assert.InRange(watch.ElapsedMilliseconds, 0, 2000);
+                int framesAtStop = Volatile.Read(ref frames);
+                Thread.Sleep(300);
+                Assert.Equal(framesAtStop, Volatile.Read(ref frames));
             }
         }
 
@@ -132,7 +165,7 @@ namespace MultiProjectionAutoAlignment.Tests
             public EdsError EdsCreateMemoryStreamFromPointer(IntPtr inUserBuffer, ulong inBufferSize, out IntPtr outStream) => throw new NotSupportedException();
             public EdsError EdsGetPointer(IntPtr inStreamRef, out IntPtr outPointer) => throw new NotSupportedException();
             public EdsError EdsRead(IntPtr inStreamRef, ulong inReadSize, IntPtr outBuffer, out ulong outReadSize) => throw new NotSupportedException();
-            public EdsError EdsWrite(IntPtr inStreamRef, ulong inWriteSize, IntPtr inBuffer, out uint outWrittenSize) => throw new NotSupportedException();
+            public EdsError EdsWrite(IntPtr inStreamRef, ulong inWriteSize, IntPtr inBuffer, out ulong outWrittenSize) => throw new NotSupportedException();
             public EdsError EdsSeek(IntPtr inStreamRef, long inSeekOffset, Edsdk.SeekOrigin inSeekOrigin) => throw new NotSupportedException();
             public EdsError EdsGetPosition(IntPtr inStreamRef, out ulong outPosition) => throw new NotSupportedException();
             public EdsError EdsGetLength(IntPtr inStreamRef, out ulong outLength) => throw new NotSupportedException();

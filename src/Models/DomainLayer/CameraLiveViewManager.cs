@@ -17,7 +17,7 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
     public class CameraLiveViewManager : IDisposable
     {
         /// <summary>
-        /// All start, stop, frame-forwarding and camera-setting calls are serialized on one lock.
+        /// All start, stop and camera-setting calls are serialized on one lock.
         /// _camera being non-null means live view is running.
         /// </summary>
         private readonly ILogger _logger;
@@ -161,9 +161,12 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
 
             lock (_operationMutex)
             {
-                // Unlike the BitmapImage variant, there is no already-running check here. A second
-                // call replaces _camera, _task and the token source without stopping the earlier
-                // ones.
+                // Returns silently if a camera is already attached, so a second start does not
+                // replace the running task.
+                if (!InternalCanStartLiveView())
+                {
+                    return;
+                }
                 _logger.LogDebug("ライブビューを開始します。");
                 if (this.InternalStartLiveView(camera, camera.LiveViewBitmap))
                 {
@@ -196,10 +199,12 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
             try
             {
                 this._cancellationTokenSource = new CancellationTokenSource();
+                // The task keeps its own session's token, whatever later happens to the field.
+                var token = this._cancellationTokenSource.Token;
                 camera.GotLiveViewFrame += OnGotLiveViewFrame;
                 this.ChangedIsoSpeedEvent += OnChangedIsoSpeed;
                 // ライブビュータスクを開始する
-                this._task = Task.Factory.StartNew(() => { liveView(this._cancellationTokenSource.Token); }, this._cancellationTokenSource.Token);
+                this._task = Task.Factory.StartNew(() => { liveView(token); }, token);
                 // ライブビュータスクを施行したので、ライブビュー中に設定
                 this._camera = camera;
                 // The flag is set only once everything has succeeded. On any exception the finally
@@ -316,16 +321,9 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
         /// <param name="e">イベントデータ</param>
         private void OnGotLiveViewFrame(object sender, GotLiveViewFrameEventArgs e)
         {
-            lock (_operationMutex)
-            {
-                // Forwarding happens inside the operation lock, so subscribers run while the lock
-                // is held and must not call Start or Stop from another thread and wait on it.
-                if (this.GotLiveViewFrame == null)
-                {
-                    return;
-                }
-                this.GotLiveViewFrame(sender, e);
-            }
+            // Forwarding runs on the live-view task without the operation lock: StopLiveView holds
+            // that lock while it waits for the task to end.
+            this.GotLiveViewFrame?.Invoke(sender, e);
         }
 
         /// <summary>
@@ -383,10 +381,10 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
             });
             // The handler is attached before starting, so the first frame cannot be missed.
             GotLiveViewFrame += onGotLiveViewFrame;
-            _logger.LogInfo("Start LiveView");
-            StartLiveViewBitmap(camera);
             try
             {
+                _logger.LogInfo("Start LiveView");
+                StartLiveViewBitmap(camera);
                 // The loop polls every 10 ms so that cancellation is observed even when no frame
                 // ever arrives.
                 while (!tcs.Task.IsCompleted)
@@ -394,16 +392,16 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
                     ct.ThrowIfCancellationRequested();
                     await Task.Delay(TimeSpan.FromMilliseconds(10));
                 }
+            }
+            finally
+            {
                 // プレビューを停止する。
                 lock (eventMutex)
                 {
                     // Detaching under eventMutex prevents a worker that is still running from
-                    // racing with the removal.
+                    // racing with the removal; it runs on every path, cancellation included.
                     GotLiveViewFrame -= onGotLiveViewFrame;
                 }
-            }
-            finally
-            {
                 _logger.LogInfo("Stop LiveView");
                 // Live view is always stopped, including when the wait is cancelled.
                 StopLiveView();

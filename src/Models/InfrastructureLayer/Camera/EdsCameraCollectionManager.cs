@@ -138,9 +138,18 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
                     // A camera is matched by its native reference. A reference seen before keeps
                     // its existing instance, so that instance's state survives the rescan, and an
                     // unseen reference gets a new instance. A camera missing from this scan is
-                    // dropped from the collection without being disposed here.
+                    // disposed and dropped from the collection.
                     updatedCameraList.Add(knownCamera ?? new EdsCamera(rawCamera));
+                    if (knownCamera != null)
+                    {
+                        // The known camera keeps its own reference: release the one just obtained.
+                        _edsdkWrapper.EdsRelease(rawCamera);
+                    }
+                }
 
+                foreach (EdsCamera camera in _cameraCollection.Except(updatedCameraList))
+                {
+                    camera.Dispose();
                 }
 
                 // 再構築したカメラリストを保持します

@@ -489,7 +489,6 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
                 // stream is released, so the bytes are copied before the finally block runs.
                 if (this.EdsdkWrapper.EdsGetPointer(stream, out IntPtr pointer) != EdsError.EDS_ERR_OK)
                     return null;
-                ms.Add(pointer);
 
                 // The length comes from the stream after the download, so the copy covers exactly
                 // the bytes of the frame.

@@ -515,7 +515,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
         /// <param name="inBuffer">書き込みデータへのポインタ</param>
         /// <param name="outWrittenSize">書き込んだサイズ</param>
         /// <returns>処理結果コード</returns>
-        public EdsError EdsWrite(IntPtr inStreamRef, UInt64 inWriteSize, IntPtr inBuffer, out UInt32 outWrittenSize) =>
+        public EdsError EdsWrite(IntPtr inStreamRef, UInt64 inWriteSize, IntPtr inBuffer, out UInt64 outWrittenSize) =>
             NativeMethods.EdsWrite(inStreamRef, inWriteSize, inBuffer, out outWrittenSize);
 
         /// <summary>

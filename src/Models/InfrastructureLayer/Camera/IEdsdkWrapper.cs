@@ -87,7 +87,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
         /// outReadSize may be smaller than inReadSize near the end of the stream.
         /// </summary>
         EdsError EdsRead(IntPtr inStreamRef, ulong inReadSize, IntPtr outBuffer, out ulong outReadSize);
-        EdsError EdsWrite(IntPtr inStreamRef, ulong inWriteSize, IntPtr inBuffer, out uint outWrittenSize);
+        EdsError EdsWrite(IntPtr inStreamRef, ulong inWriteSize, IntPtr inBuffer, out ulong outWrittenSize);
         EdsError EdsSeek(IntPtr inStreamRef, long inSeekOffset, SeekOrigin inSeekOrigin);
         EdsError EdsGetPosition(IntPtr inStreamRef, out ulong outPosition);
         EdsError EdsGetLength(IntPtr inStreamRef, out ulong outLength);
