@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Drawing;
 using System.Linq;
 using System.Net;
@@ -25,8 +26,22 @@ namespace MultiProjectionAutoAlignment.Tests
             using var second = StandInProjector.Start(Ip(3));
             Settings.Default.DiscoveryPort = StandInProjector.DefaultDiscoveryPort;
             var detector = DetectProjector.Instance;
-
-            TestDiscovery.Run("127.0.3.255", () => detector.SendDiscovery(), () => detector.SearchDetectedProjectorBySerialNumber("SA003003") != null);
+            // Two windows listening at once: each is told of every reply.
+            var heardByFirst = new ConcurrentDictionary<string, bool>();
+            var heardBySecond = new ConcurrentDictionary<string, bool>();
+            EventHandler<DetectProjectorEventArgs> firstWindow = (sender, e) => heardByFirst[e.Projector.ProjectorSerialNumber] = true;
+            EventHandler<DetectProjectorEventArgs> secondWindow = (sender, e) => heardBySecond[e.Projector.ProjectorSerialNumber] = true;
+            detector.ProjectorDetected += firstWindow;
+            detector.ProjectorDetected += secondWindow;
+            try
+            {
+                Assert.True(TestDiscovery.Run("127.0.3.255", () => detector.SendDiscovery(), () => heardByFirst.ContainsKey("SA003003") && heardBySecond.ContainsKey("SA003003")));
+            }
+            finally
+            {
+                detector.ProjectorDetected -= firstWindow;
+                detector.ProjectorDetected -= secondWindow;
+            }
 
             Assert.Equal(Ip(2), detector.SearchDetectedProjectorBySerialNumber("SA003002")?.ProjectorIPAddress);
             Assert.Equal(Ip(3), detector.SearchDetectedProjectorBySerialNumber("SA003003")?.ProjectorIPAddress);
@@ -102,6 +117,19 @@ namespace MultiProjectionAutoAlignment.Tests
             var drawing = Assert.Single(pj.Shown);
             Assert.Equal("/v1/fill-rect", drawing.Path);
             Assert.Equal("{\"color\":[255,0,0],\"flip\":false,\"rects\":[[10,20,30,40]]}", drawing.Json);
+
+            // On a panel turned by 90 degrees, fixed-size ellipses turn with it as rectangles do.
+            pj.Orientation = 90;
+            drawPattern.FetchDrawingAreaInformation();
+            drawPattern.StrokeFixedSizeRectangle(new Size(40, 20), new[] { new Point(10, 30) }, Color.Red, false);
+            drawPattern.StrokeFixedSizeEllipse(new Size(40, 20), new[] { new Point(10, 30) }, Color.Red, false);
+            drawPattern.FillFixedSizeRectangle(new Size(40, 20), new[] { new Point(10, 30) }, Color.Red, false);
+            drawPattern.FillFixedSizeEllipse(new Size(40, 20), new[] { new Point(10, 30) }, Color.Red, false);
+            Drawing[] turned = pj.Drawings.ToArray();
+            Assert.Equal(new[] { "/v1/stroke-rect", "/v1/stroke-ellipse", "/v1/fill-rect", "/v1/fill-ellipse" }, turned.Select(b => b.Path));
+            Assert.Contains("[20,40]", turned[0].Json);
+            Assert.Equal(turned[0].Json, turned[1].Json);
+            Assert.Equal(turned[2].Json, turned[3].Json);
         }
 
         [Fact]

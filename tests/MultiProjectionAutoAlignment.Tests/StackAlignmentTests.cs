@@ -90,6 +90,14 @@ namespace MultiProjectionAutoAlignment.Tests
             }
             Assert.Equal("0,0,0,0,0,0,0,0", _standIns[0].Values["4CNR"]);
             TestPictures.AssertKeystone(_standIns[1], SkewedAgain, OnCamera(CalcKeystoneParameter.GetPanelCorners(projectors[0])));
+
+            // With no pictures left the run fails after the projectors were switched: they are given back all the same.
+            using (new EdsdkInitializer())
+            {
+                Assert.ThrowsAny<Exception>(() => readjustment.ExecuteAutoAdjustment(new Progress<int>(), CancellationToken.None));
+            }
+            Assert.All(_standIns, b => Assert.Equal("OFF", b.Values["TPTN"]));
+            Assert.All(_standIns, b => Assert.False(b.WebFunctions[0x7887]));
         }
 
         [Fact]
@@ -136,6 +144,17 @@ namespace MultiProjectionAutoAlignment.Tests
             TestPictures.AssertKeystone(_standIns[0], Reference, OnCamera(corners));
             TestPictures.AssertKeystone(_standIns[1], Skewed, OnCamera(corners));
             Assert.All(_standIns, b => Assert.Equal("OFF", b.Values["TPTN"]));
+        }
+
+        [Fact]
+        public void KeystoneResetLeavesAProjectorWhoseKeystoneModeCannotBeRead()
+        {
+            Projector[] projectors = _fixture.FindProjectors();
+            _standIns[1].Values.TryRemove("KSSW", out _);
+            _standIns[1].Values["4CNR"] = "1,2,3,4,5,6,7,8";
+
+            new KeystoneControl().KeystoneParamKeepAndReset(projectors, projectors[0]);
+            Assert.Equal("1,2,3,4,5,6,7,8", _standIns[1].Values["4CNR"]);
         }
 
         [Fact]

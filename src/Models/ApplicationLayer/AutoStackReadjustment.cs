@@ -129,83 +129,86 @@ namespace MultiProjectionAutoAlignment.Models.ApplicationLayer
             var enableWebApiProgress = executeAutoAdjustmentProgress.CreateSubProgressReport(progressStart: 15, progressEnd: 20);
             var fillScreenProgress = executeAutoAdjustmentProgress.CreateSubProgressReport(progressStart: 20, progressEnd: 25);
             var calculateExposureProgress = executeAutoAdjustmentProgress.CreateSubProgressReport(progressStart: 25, progressEnd: 35);
-            // This range overlaps the exposure range (25 to 35), so the overall bar can step back
-            // when alignment starts.
-            var adjustmentProgress = executeAutoAdjustmentProgress.CreateSubProgressReport(progressStart: 30, progressEnd: 100);
+            var adjustmentProgress = executeAutoAdjustmentProgress.CreateSubProgressReport(progressStart: 35, progressEnd: 100);
 
             storeProjectorParameterProgress.Update(0, "パラメーターを保存します。");
             ct.ThrowIfCancellationRequested();
             // Parameters are saved before any test pattern or setting change, so the restore step
             // can return to the user's values.
             StoreProjectorParameter(projectors);
-            storeProjectorParameterProgress.Update(50, "パラメーターを設定します。");
-            ct.ThrowIfCancellationRequested();
-
-            ParameterSetForImageProcessing.SetCameraParameters(camera);
-            ParameterSetForImageProcessing.SetProjectorParameters(projectors, referenceProjector);
-
-            // The count is recomputed each pass; with three projectors the progress reads 0, 33.3
-            // and 66.7 and never reaches 100.
-            for (var i = 0; i < projectors.Count(); i++)
+            try
             {
-                var projector = projectors.ElementAt(i);
-                var progressValue = (100.0 / projectors.Count()) * i;
-                setTestPatternProgress.Update(progressValue, projector.ToString() + " プロジェクターをテストパターンに入れます。");
-                Console.WriteLine("{0}:{1}", progressValue, projector.ToString() + " set projector to test pattern mode ");
+                storeProjectorParameterProgress.Update(50, "パラメーターを設定します。");
                 ct.ThrowIfCancellationRequested();
 
-                // Any projector that refuses the test pattern stops the whole run; projectors
-                // switched before it stay in test-pattern mode.
-                if (UserCommandUtilities.ForceSendSetTestPattern(projector.UserCommand, TestPatternMode.RasterHalfWhite, true) == false)
+                ParameterSetForImageProcessing.SetCameraParameters(camera);
+                ParameterSetForImageProcessing.SetProjectorParameters(projectors, referenceProjector);
+
+                // The count is recomputed each pass; with three projectors the progress reads 0, 33.3
+                // and 66.7 and never reaches 100.
+                for (var i = 0; i < projectors.Count(); i++)
                 {
-                    throw new AutoAlignmentException(projector, LanguageResource.Instance.ProjectorMessage_CommunicationErrorMessage);
-                }
-            }
+                    var projector = projectors.ElementAt(i);
+                    var progressValue = (100.0 / projectors.Count()) * i;
+                    setTestPatternProgress.Update(progressValue, projector.ToString() + " プロジェクターをテストパターンに入れます。");
+                    Console.WriteLine("{0}:{1}", progressValue, projector.ToString() + " set projector to test pattern mode ");
+                    ct.ThrowIfCancellationRequested();
 
-            for (var i = 0; i < projectors.Count(); i++)
-            {
-                var projector = projectors.ElementAt(i);
-                var progressValue = 0.0;
-                enableWebApiProgress.Update(progressValue, projector.ToString() + " WEBAPIを有効化します。");
-                Console.WriteLine("{0}:{1}", 0, projector.ProjectorIPAddress.ToString() + " enable WEBAPI");
-                ct.ThrowIfCancellationRequested();
-                projector.FetchStartupWebApiInfo();
-                // Alignment goes on only when every projector reports WEB API support after its
-                // startup info is fetched.
-                if (projector.WebApiSupport.Equals(true) == false)
+                    // Any projector that refuses the test pattern stops the whole run; the restore
+                    // below turns the pattern off again on the projectors switched before it.
+                    if (UserCommandUtilities.ForceSendSetTestPattern(projector.UserCommand, TestPatternMode.RasterHalfWhite, true) == false)
+                    {
+                        throw new AutoAlignmentException(projector, LanguageResource.Instance.ProjectorMessage_CommunicationErrorMessage);
+                    }
+                }
+
+                for (var i = 0; i < projectors.Count(); i++)
                 {
-                    Console.WriteLine("{0} cannnot enable WEBAPI", projector.ProjectorIPAddress.ToString());
-                    throw new AutoAlignmentException(projector, "★要翻訳★★文言精査★ WEBAPIを有効にできませんでした。。");
+                    var projector = projectors.ElementAt(i);
+                    var progressValue = 0.0;
+                    enableWebApiProgress.Update(progressValue, projector.ToString() + " WEBAPIを有効化します。");
+                    Console.WriteLine("{0}:{1}", 0, projector.ProjectorIPAddress.ToString() + " enable WEBAPI");
+                    ct.ThrowIfCancellationRequested();
+                    projector.FetchStartupWebApiInfo();
+                    // Alignment goes on only when every projector reports WEB API support after its
+                    // startup info is fetched.
+                    if (projector.WebApiSupport.Equals(true) == false)
+                    {
+                        Console.WriteLine("{0} cannnot enable WEBAPI", projector.ProjectorIPAddress.ToString());
+                        throw new AutoAlignmentException(projector, "★要翻訳★★文言精査★ WEBAPIを有効にできませんでした。。");
+                    }
                 }
-            }
 
-            for (var i = 0; i < projectors.Count(); i++)
-            {
-                var projector = projectors.ElementAt(i);
-                var progressValue = (100.0 / projectors.Count()) * i;
-                fillScreenProgress.Update(progressValue, projector.ToString() + " 投影面を黒で塗りつぶします。");
-                Console.WriteLine("{0}:{1}", progressValue, projector.ProjectorIPAddress.ToString() + " draw BlackPattern ");
+                for (var i = 0; i < projectors.Count(); i++)
+                {
+                    var projector = projectors.ElementAt(i);
+                    var progressValue = (100.0 / projectors.Count()) * i;
+                    fillScreenProgress.Update(progressValue, projector.ToString() + " 投影面を黒で塗りつぶします。");
+                    Console.WriteLine("{0}:{1}", progressValue, projector.ProjectorIPAddress.ToString() + " draw BlackPattern ");
+                    ct.ThrowIfCancellationRequested();
+                    // Every screen is turned black before exposure is measured, and Flip shows the
+                    // drawn frame.
+                    _testPatternProjection.FillScreen(projector, Color.Black);
+                    projector.DrawPattern.Flip();
+                }
+
+                calculateExposureProgress.Update(0, "自動露出処理を開始します。");
+                Console.WriteLine("{0}:{1}", 0, "Calculate Exposure");
                 ct.ThrowIfCancellationRequested();
-                // Every screen is turned black before exposure is measured, and Flip shows the
-                // drawn frame.
-                _testPatternProjection.FillScreen(projector, Color.Black);
-                projector.DrawPattern.Flip();
+                _automaticExposureCalculator.ExecuteAutomaticExposureCalculatorIso(camera, projectors, calculateExposureProgress, ct);
+
+                adjustmentProgress.Update(0,"call _appContext.StackAlinment.StackAlinmentExecuteAsync");
+                // The async alignment runs on the thread pool and is waited on, so this method stays
+                // synchronous; a failure arrives wrapped in an AggregateException.
+                Task.Run(() => _stackAlinment.StackAlinmentExecuteAsync(camera: camera, projectors: projectors, referenceProjector: referenceProjector, progress: adjustmentProgress, ctSource: ct)).Wait();
             }
-
-            calculateExposureProgress.Update(0, "自動露出処理を開始します。");
-            Console.WriteLine("{0}:{1}", 0, "Calculate Exposure");
-            ct.ThrowIfCancellationRequested();
-            _automaticExposureCalculator.ExecuteAutomaticExposureCalculatorIso(camera, projectors, calculateExposureProgress, ct);
-
-            adjustmentProgress.Update(0,"call _appContext.StackAlinment.StackAlinmentExecuteAsync");
-            // The async alignment runs on the thread pool and is waited on, so this method stays
-            // synchronous; a failure arrives wrapped in an AggregateException.
-            Task.Run(() => _stackAlinment.StackAlinmentExecuteAsync(camera: camera, projectors: projectors, referenceProjector: referenceProjector, progress: adjustmentProgress, ctSource: ct)).Wait();
-
-            _logger.LogDebug("画像処理用に設定したパラメーターを元に戻す");
-            // The restore runs only when alignment finishes; an exception or cancellation before
-            // this line leaves the projectors in their adjusted state.
-            RestoreProjectorParameter();
+            finally
+            {
+                _logger.LogDebug("画像処理用に設定したパラメーターを元に戻す");
+                // The restore runs on every path once the parameters are stored, so an exception or
+                // cancellation does not leave the projectors in their adjusted state.
+                RestoreProjectorParameter();
+            }
         }
 
         public void StoreProjectorParameter(IEnumerable<Projector> projectors)
@@ -257,12 +260,13 @@ namespace MultiProjectionAutoAlignment.Models.ApplicationLayer
             // Console output goes to the console's output device, "CONOUT$", so that
             // Console.WriteLine reaches the new window.
             var stdHandle = CreateFileStream("CONOUT$", GENERIC_WRITE, FILE_SHARE_WRITE, FileAccess.Write);
+            StreamWriter standardOutput = null;
 
             // If the handle cannot be opened, output keeps its earlier target and the run still
             // goes ahead.
             if (stdHandle != null)
             {
-                var standardOutput = new StreamWriter(stdHandle) { AutoFlush = true };
+                standardOutput = new StreamWriter(stdHandle) { AutoFlush = true };
                 Console.SetOut(standardOutput);
                 Console.SetError(standardOutput);
             }
@@ -288,6 +292,8 @@ namespace MultiProjectionAutoAlignment.Models.ApplicationLayer
             // console I/O
             Console.SetOut(TextWriter.Null);
             Console.SetError(TextWriter.Null);
+            // The writer is released with the console handle it wraps.
+            standardOutput?.Dispose();
 
             FreeConsole();
         }

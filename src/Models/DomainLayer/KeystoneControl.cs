@@ -68,11 +68,15 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
             {
                 var userCommands = projector.UserCommand;
 
-                var keystoneModeContent = userCommands.SendGetKeystoneModeCommand().Content;
-                // The mode response is not checked for success before Content is read. Only
-                // FourCorner and VerticalHorizontal are saved and reset, and any other mode is
-                // left as it is.
-                switch (keystoneModeContent!.Value)
+                var keystoneModeResponse = userCommands.SendGetKeystoneModeCommand();
+                // As with the value reads below, a projector whose mode cannot be read is neither
+                // saved nor reset. Only FourCorner and VerticalHorizontal are saved and reset, and
+                // any other mode is left as it is.
+                if (!keystoneModeResponse.IsOk)
+                {
+                    continue;
+                }
+                switch (keystoneModeResponse.Content!.Value)
                 {
                     case KeystoneMode.FourCorner:
                         var fourCornerResponse = userCommands.SendGetFourCornerKeystoneCommand();

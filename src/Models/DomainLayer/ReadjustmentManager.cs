@@ -98,12 +98,12 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
         }
 
         /// <summary>
-        /// Unlike the tile and stack checks, this one is not passed through MakeFullPath, so the
-        /// name is resolved against the process's current directory.
+        /// Like the tile and stack checks, the name is resolved in the directory that
+        /// SaveReadjustFile writes to.
         /// </summary>
         public bool IsExistReadjustFile()
         {
-            return File.Exists(_adjustXmlFileName);
+            return _fileManager.IsExistFile(_adjustXmlFileName);
         }
 
         public bool IsExistReadjustTileFile()
@@ -128,7 +128,7 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
             }
 
             var info = new ReadjustmentSettingInformation();
-            info.FromXml(_adjustXmlFileName);
+            info.FromXml(_fileManager.MakeFullPath(_adjustXmlFileName));
             return info;
         }
 

@@ -424,10 +424,9 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
             SendSetBlank(ucmd, false);
             SendSetFreeze(ucmd, false);
 
-            // The pattern is still only sent when the read value differs from the target, the same
-            // as in SendSetTestPattern.
-            return SendSetValue(value, ucmd.SendGetTestPatternCommand,
-                b => ucmd.SendSetTestPatternCommand(b, wait));
+            // Unlike SendSetTestPattern, the set command is sent whatever the projector reports.
+            // A null target, as there, leaves the pattern unchanged and returns false.
+            return value != null && ucmd.SendSetTestPatternCommand(value.Value, wait) == UserCommandResponseCode.Ok;
         }
 
         /// <summary>

@@ -154,13 +154,12 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer
 
             _disposed = true;
 
-            // Runs even from the finalizer, where it unsubscribes from and stops a server that may
-            // already have been finalized.
-            StopService();
-
             if (disposing)
             {
-                // The server is disposed only on explicit Dispose, not during finalization.
+                // The server is stopped and disposed only on explicit Dispose, not during
+                // finalization, where it may already have been finalized or, after a failed
+                // constructor, never have been set.
+                StopService();
                 _server.Dispose();
             }
         }
@@ -262,9 +261,22 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer
         {
             DetectProjectorEventArgs e = new DetectProjectorEventArgs(projector);
             // BeginInvoke raises the event asynchronously, so handlers do not run under
-            // _operationMutex. It works only for a single-subscriber delegate; with several
-            // subscribers it throws ArgumentException.
-            ProjectorDetected?.BeginInvoke(this, e, null, null);
+            // _operationMutex. It takes a single-subscriber delegate, so each subscriber is raised
+            // on its own, and EndInvoke observes a handler's exception.
+            foreach (EventHandler<DetectProjectorEventArgs> handler in ProjectorDetected?.GetInvocationList() ?? Array.Empty<Delegate>())
+            {
+                handler.BeginInvoke(this, e, result =>
+                {
+                    try
+                    {
+                        handler.EndInvoke(result);
+                    }
+                    catch (Exception ex)
+                    {
+                        _logger.LogError(ex.ToString());
+                    }
+                }, null);
+            }
         }
 
         /// <summary>

@@ -248,10 +248,10 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.WebApi
 			lock (_mutex)
 			{
 				var rotate = new CoordinateRotate(DrawingAreaInfo.Detail.Orientation, DrawingAreaInfo.Detail.Panel.Size);
-				// Only the top-left points are rotated here, and ellipseSize is sent unchanged.
-				// Unlike the fixed-size rectangle methods, width and height are not swapped for 90
-				// and 270 panels.
-				var data = new FixedSizeRectangleRequestInformation(ellipseSize, rotate.PointListRotate(topLeftPoints), lineColor, flip);
+				// As with the fixed-size rectangles, each ellipse's bounding rectangle is rotated, so
+				// width and height are swapped and the top-left corner moves for 90 and 270 panels.
+				var rectsRotatedWithSize = rotate.RectangleListRotate(topLeftPoints.Select(p => new Rectangle(p, ellipseSize)));
+				var data = new FixedSizeRectangleRequestInformation(rectsRotatedWithSize.First().Size, rectsRotatedWithSize.Select(r => new Point(r.X, r.Y)), lineColor, flip);
 				Draw(MakeWebApiUrl("/v1/stroke-ellipse"), data);
 			}
 		}
@@ -278,9 +278,9 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.WebApi
 			lock (_mutex)
 			{
 				var rotate = new CoordinateRotate(DrawingAreaInfo.Detail.Orientation, DrawingAreaInfo.Detail.Panel.Size);
-				// As in StrokeFixedSizeEllipse, only the points are rotated and the size is sent
-				// as given.
-				var data = new FixedSizeRectangleRequestInformation(ellipseSize, rotate.PointListRotate(topLeftPoints), fillColor, flip);
+				// As in StrokeFixedSizeEllipse, the bounding rectangles are rotated.
+				var rectsRotatedWithSize = rotate.RectangleListRotate(topLeftPoints.Select(p => new Rectangle(p, ellipseSize)));
+				var data = new FixedSizeRectangleRequestInformation(rectsRotatedWithSize.First().Size, rectsRotatedWithSize.Select(r => new Point(r.X, r.Y)), fillColor, flip);
 				Draw(MakeWebApiUrl("/v1/fill-ellipse"), data);
 			}
 		}
