@@ -79,9 +79,9 @@ namespace MultiProjectionAutoAlignment.Utilities
             foreach (var srcFilePath in Directory.GetFiles(srcDir))
             {
                 var fileName = Path.GetFileName(srcFilePath);
-                // The paths are joined by plain concatenation, so dstDir must already end with a
-                // path separator. For example, "C:\out\" plus "a.txt" gives "C:\out\a.txt".
-                var dstFilePath = dstDir + fileName;
+                // dstDir may end with a path separator or not: "C:\out" and "C:\out\" with "a.txt"
+                // both give "C:\out\a.txt".
+                var dstFilePath = Path.Combine(dstDir, fileName);
 
                 if (!SafeCopyFile(srcFilePath, dstFilePath))
                 {
@@ -127,7 +127,7 @@ namespace MultiProjectionAutoAlignment.Utilities
                     continue;
                 }
 
-                var dstFilePath = dstDir + fileName;
+                var dstFilePath = Path.Combine(dstDir, fileName);
                 if (!SafeCopyFile(srcFilePath, dstFilePath))
                 {
                     return false;

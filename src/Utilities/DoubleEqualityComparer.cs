@@ -46,7 +46,10 @@ namespace MultiProjectionAutoAlignment.Utilities
         /// <returns>指定したオブジェクトのハッシュコード</returns>
         public override int GetHashCode(double obj)
         {
-            return obj.GetHashCode();
+            // Values within the tolerance of each other are equal, and such equality does not
+            // carry over from one pair to the next, so every value gets the same hash code and
+            // hashed collections decide by Equals.
+            return 0;
         }
     }
 }

@@ -151,7 +151,8 @@ namespace MultiProjectionAutoAlignment.Utilities
         {
             if (fileName == null) { throw new ArgumentNullException(nameof(fileName)); }
 
-            return File.OpenWrite(this.MakeFullPath(fileName));
+            // FileMode.Create truncates an existing file, so no old bytes stay after the new content.
+            return File.Open(this.MakeFullPath(fileName), FileMode.Create, FileAccess.Write);
         }
         #endregion
     }

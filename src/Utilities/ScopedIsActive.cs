@@ -35,8 +35,8 @@ namespace MultiProjectionAutoAlignment.Utilities
         /// </summary>
         ~ScopedIsActive()
         {
-            // Without Dispose, the finalizer resets IsActive at some later collection, on the
-            // finalizer thread.
+            // Without Dispose, the finalizer leaves IsActive as it is: the commands belong to the UI
+            // thread, and a newer scope may have activated them since.
             Dispose(false);
         }
 
@@ -57,7 +57,10 @@ namespace MultiProjectionAutoAlignment.Utilities
         {
             // Each call sets IsActive to false again, so repeated Dispose calls leave the same
             // state.
-            SetActive(false);
+            if (disposing)
+            {
+                SetActive(false);
+            }
         }
 
         /// <summary>

@@ -313,9 +313,9 @@ namespace MultiProjectionAutoAlignment.ViewModelUtilities
             this._logger.LogDebug("TerminateConfirmDialog", MethodInfo.GetCurrentMethod().Name);
             this._logger.LogDebug(message, MethodInfo.GetCurrentMethod().Name);
 
-            // This raises a Yes/No request, so the view bound to ConfirmYesNoRequest decides the
-            // answer.
-            return this.InternalShowConfirmYesNoDialog(message);
+            // This raises an OK/Cancel request, so the view bound to ConfirmOkCancelRequest decides
+            // the answer.
+            return this.InternalShowConfirmOkCancelDialog(message);
         }
         #endregion
     }

@@ -188,7 +188,11 @@ namespace MultiProjectionAutoAlignment.ViewModels
                 string[] serialNumbers = file.AdjustmentValueList.Select(b => b.SerialNumber).ToArray();
 
                 // プロジェクター調整値ファイルに含まれているプロジェクターが、現在アプリケーションに登録されているかを確認
-                var registeredProjectors = Projectors.Select(b => b.Projector).ToArray();
+                Projector[] registeredProjectors;
+                lock (_mutexProjectors)
+                {
+                    registeredProjectors = Projectors.Select(b => b.Projector).ToArray();
+                }
                 bool isContain = false;
                 // Every serial number in the file must match a registered projector. One unknown
                 // serial aborts the whole load before anything is sent.
@@ -272,9 +276,14 @@ namespace MultiProjectionAutoAlignment.ViewModels
                 var cts = _ProjectorAdjustmentFileCancelTokenSource;
                 var file = new ProjectorAdjustmentFile();
                 // Only checked projectors that passed the power check are saved, because
-                // SelectedProjectors holds only those.
+                // SelectedProjectors holds only those. It is read under the lock its pool tasks take.
+                Projector[] selected;
+                lock (_mutexSelectedProjectors)
+                {
+                    selected = SelectedProjectors.Select(b => b.Projector).ToArray();
+                }
                 Task<bool> task = file.GetAdjustmentValueFromProjectorAsync(
-                    SelectedProjectors.Select(b => b.Projector).ToArray(),
+                    selected,
                     dlg.FileName,
                     _ProjectorAdjustmentFileProgress,
                     cts.Token);
@@ -300,14 +309,17 @@ namespace MultiProjectionAutoAlignment.ViewModels
                     {
                         // The failing projector is found by IP address. Only the first matching
                         // row is unchecked and disabled.
-                        var prs = Projectors.Where(p => p.Projector.ProjectorIPAddress == e.ProjectorIPAddress);
-                        if (prs.Count() >= 1)
+                        lock (_mutexProjectors)
                         {
-                            var pr = prs.First();
-                            // Unchecking raises the row's change event, which removes the
-                            // projector from SelectedProjectors and re-evaluates the save button.
-                            pr.Checked = false;
-                            pr.IsEnabled = false;
+                            var prs = Projectors.Where(p => p.Projector.ProjectorIPAddress == e.ProjectorIPAddress);
+                            if (prs.Count() >= 1)
+                            {
+                                var pr = prs.First();
+                                // Unchecking raises the row's change event, which removes the
+                                // projector from SelectedProjectors and re-evaluates the save button.
+                                pr.Checked = false;
+                                pr.IsEnabled = false;
+                            }
                         }
                     }
                     // The exception is passed on after the row has been disabled.
@@ -364,15 +376,15 @@ namespace MultiProjectionAutoAlignment.ViewModels
             Projectors = new ObservableCollection<ProjectorInfoForProjectorAdjustmentFile>();
             // Collection synchronization lets WPF bindings accept changes made to Projectors from
             // threads other than the UI thread, such as the detection callback and the pool tasks.
-            BindingOperations.EnableCollectionSynchronization(Projectors, new object());
             _mutexProjectors = new object();
+            BindingOperations.EnableCollectionSynchronization(Projectors, _mutexProjectors);
 
             // 保存対象プロジェクター用
             SelectedProjectors = new ObservableCollection<ProjectorInfoForProjectorAdjustmentFile>();
             // SelectedProjectors is changed from the pool tasks started by the checkbox handler,
-            // so it needs the same cross-thread support.
-            BindingOperations.EnableCollectionSynchronization(SelectedProjectors, new object());
+            // so it needs the same cross-thread support, under the lock those tasks take.
             _mutexSelectedProjectors = new object();
+            BindingOperations.EnableCollectionSynchronization(SelectedProjectors, _mutexSelectedProjectors);
 
             _appContext.DetectProjector.ProjectorDetected += OnProjectorDetected;
         }
@@ -605,7 +617,10 @@ namespace MultiProjectionAutoAlignment.ViewModels
                 // Each assignment raises that row's change event, so every projector is checked
                 // against its power state on its own pool task. Rows that are not On end up
                 // unchecked again.
-                foreach (var pj in Projectors) pj.Checked = onoff.Value;
+                lock (_mutexProjectors)
+                {
+                    foreach (var pj in Projectors) pj.Checked = onoff.Value;
+                }
             }
         }
 

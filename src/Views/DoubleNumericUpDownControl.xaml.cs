@@ -119,10 +119,10 @@ namespace MultiProjectionAutoAlignment.Views
     private const int defaultMaxLength = 10;
     private const double defaultChangeValue = 1;
     /// <summary>
-    /// Optional sign, 1 to 6 integer digits, a separator and at most one decimal. "12.5" and "12."
-    /// pass, while "12.55" and "1234567.0" fail.
+    /// Optional sign, 1 to 6 integer digits, a decimal point and at most one decimal. "12.5" and
+    /// "12." pass, while "12,5", "12.55" and "1234567.0" fail.
     /// </summary>
-    private const string numericPattern = @"^[+-]?\d{1,6}.\d{0,1}$";
+    private const string numericPattern = @"^[+-]?\d{1,6}\.\d{0,1}$";
     /// <summary>
     /// Signed integers of up to six digits, such as "-42".
     /// </summary>
@@ -187,8 +187,8 @@ namespace MultiProjectionAutoAlignment.Views
       {
         return null;
       }
-      // double.TryParse uses the current culture, so the accepted decimal separator follows the
-      // user's settings.
+      // double.TryParse uses the current culture; the patterns above let only a decimal point
+      // through.
       bool result = double.TryParse(value, out double parsed);
       return result ? (double?)parsed : (double?)null;
     }

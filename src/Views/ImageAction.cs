@@ -113,6 +113,8 @@ namespace MultiProjectionAutoAlignment.Views
         {
           newCommand.CanExecuteChanged += target.OnCanExecuteChanged;
         }
+        // The new command's current state applies at once, not only at its next CanExecuteChanged.
+        target.UpdateIsEnabled();
       }
     }
 

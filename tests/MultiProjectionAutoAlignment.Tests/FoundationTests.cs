@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -102,6 +103,39 @@ namespace MultiProjectionAutoAlignment.Tests
             var json = JsonSerializer.SerializeToString(new FourCornerKeystoneMovableAreaInformation(-10, 20, -30, 40), true);
             var area = JsonSerializer.DeserializeFromString<FourCornerKeystoneMovableAreaInformation>(json);
             Assert.Equal((-10, 20, -30, 40), (area.MinimumVerticalRange, area.MaximumVerticalRange, area.MinimumHorizontalRange, area.MaximumHorizontalRange));
+        }
+
+        [Fact]
+        public void FileUtilitiesCopyIntoTheNamedFolderAndRewriteWholeFiles()
+        {
+            string source = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            string destination = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            var manager = new MpaaFileManager(Path.GetRandomFileName());
+            try
+            {
+                File.WriteAllText(Path.Combine(source, "ParameterPj1.bin"), "1");
+                Assert.True(DirectoryUtils.SafeCopyAllFile(source, destination, "ParameterPj"));
+                Assert.Equal("1", File.ReadAllText(Path.Combine(destination, "ParameterPj1.bin")));
+
+                manager.CreateDirectory();
+                using (var stream = new StreamWriter(manager.OpenWrite("a.txt"))) { stream.Write("longer"); }
+                using (var stream = new StreamWriter(manager.OpenWrite("a.txt"))) { stream.Write("short"); }
+                Assert.Equal("short", File.ReadAllText(manager.MakeFullPath("a.txt")));
+            }
+            finally
+            {
+                Directory.Delete(source, true);
+                if (Directory.Exists(destination)) { Directory.Delete(destination, true); }
+                Directory.Delete(Path.GetDirectoryName(manager.MakeFullPath("a.txt")), true);
+            }
+        }
+
+        [Fact]
+        public void DoubleEqualityComparerKeepsValuesWithinTheToleranceAsOneKey()
+        {
+            var values = new HashSet<double>(new DoubleEqualityComparer(0.01)) { 1.0, 1.005 };
+            Assert.Single(values);
+            Assert.Contains(0.999, values);
         }
 
         [Fact]
