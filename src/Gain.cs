@@ -111,7 +111,7 @@ namespace MultiProjectionAutoAlignment
             {
                 // Field order and sizes must match SaveToBinaryFile exactly: 16 chars, 16 chars,
                 // ushort, then three floats.
-                FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
+                using FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
                 // バイナリファイル読込み用のインスタンス生成
                 var br = new BinaryReader(fs);
                 // ReadChars(16) decodes 16 characters with BinaryReader's default UTF-8 encoding,
@@ -142,7 +142,7 @@ namespace MultiProjectionAutoAlignment
         {
             try
             {
-                FileStream fs = new FileStream(filePath, FileMode.Create, FileAccess.Write);
+                using FileStream fs = new FileStream(filePath, FileMode.Create, FileAccess.Write);
                 // バイナリファイル書込み用のインスタンス生成
                 var bw = new BinaryWriter(fs);
                 // The whole 16-char buffer is written, including the '\0' and anything after it,

@@ -131,7 +131,7 @@ namespace MultiProjectionAutoAlignment
         {
             try
             {
-                FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
+                using FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
                 // バイナリファイル読込み用のインスタンス生成
                 var br = new BinaryReader(fs);
                 // Layout is a 16-char name, a 16-char version, four ushorts, then 14739 floats in
@@ -163,7 +163,7 @@ namespace MultiProjectionAutoAlignment
         {
             try
             {
-                FileStream fs = new FileStream(filePath, FileMode.Create, FileAccess.Write);
+                using FileStream fs = new FileStream(filePath, FileMode.Create, FileAccess.Write);
                 // バイナリファイル書込み用のインスタンス生成
                 var bw = new BinaryWriter(fs);
                 bw.Write(ClassName);

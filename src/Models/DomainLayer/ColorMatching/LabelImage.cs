@@ -70,11 +70,11 @@ public class LabelImage : BindableBase
                     labelMatList.Add(Cv2.ImRead(labelName, ImreadModes.Color));
                 }
             }
-            var targetLabelMat = Cv2.ImRead(_detectOutputDirectory + "Label" + targetId.ToString() + ".tif", ImreadModes.Color);
+            using var targetLabelMat = Cv2.ImRead(_detectOutputDirectory + "Label" + targetId.ToString() + ".tif", ImreadModes.Color);
             
             // The canvas takes its size from the first non-target label, so at least one other
             // label must exist or this indexing throws.
-            var image3 = new Mat(labelMatList[0].Size(), MatType.CV_8UC3, new Scalar(0));
+            using var image3 = new Mat(labelMatList[0].Size(), MatType.CV_8UC3, new Scalar(0));
             var pointlist = new List<OpenCvSharp.Point>();
             var targetPointlist = new List<OpenCvSharp.Point>();
             
@@ -162,7 +162,7 @@ public class LabelImage : BindableBase
 
             
             // The canvas size comes from the first label, so the label list must not be empty.
-            var image3 = new Mat(labelMatList[0].Size(), MatType.CV_8UC3, new Scalar(0));//なぞった後のMatを定義
+            using var image3 = new Mat(labelMatList[0].Size(), MatType.CV_8UC3, new Scalar(0));//なぞった後のMatを定義
             var pointlist = new List<OpenCvSharp.Point>();
             var targetPointlist = new List<OpenCvSharp.Point>();
             
@@ -213,7 +213,7 @@ public class LabelImage : BindableBase
         }
         finally
         {
-            foreach (var labelMat in labelMatList)
+            foreach (var labelMat in labelMatList.Concat(targetLabelMatList))
             {
                 labelMat?.Dispose();
             }

@@ -107,7 +107,7 @@ public class LastProjectorConfiguration : IBinaryFileSerializable{
     public LastProjectorConfiguration( Projector[] projectors,string tweakInputAdjustOutputDirectory,string tweakInputLastSavedParamsDirectory)
     {
         var binPath = tweakInputAdjustOutputDirectory + "Tweak.bin";
-        var fs = new FileStream(binPath, FileMode.Open, FileAccess.Read);
+        using var fs = new FileStream(binPath, FileMode.Open, FileAccess.Read);
         var bin = new BinaryReader(fs);
 
         ClassName = ConstClassName.ToCharArray();
@@ -133,7 +133,7 @@ public class LastProjectorConfiguration : IBinaryFileSerializable{
             info.ColorMatcingId = (uint)cmId;
 
             var tweakParamPath = tweakInputLastSavedParamsDirectory + "ParameterPj" + cmId.ToString() + ".bin";
-            var pjFs = new FileStream(tweakParamPath, FileMode.Open, FileAccess.Read);
+            using var pjFs = new FileStream(tweakParamPath, FileMode.Open, FileAccess.Read);
             var pjBin = new BinaryReader(pjFs);
             var infoTweakPrameter = new FileInfo(tweakParamPath);
             info.TweakParamBinarySize = (uint)infoTweakPrameter.Length;
@@ -156,7 +156,7 @@ public class LastProjectorConfiguration : IBinaryFileSerializable{
         // per projector serial chars[16], product chars[16], uint id, uint size plus bytes. It
         // must match SaveToBinaryFile field for field.
         try{
-            var fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
+            using var fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
             var bin = new BinaryReader(fs);
 
             // ReadChars reads by character using UTF-8 by default, so this lines up with the
@@ -198,7 +198,7 @@ public class LastProjectorConfiguration : IBinaryFileSerializable{
     public bool SaveToBinaryFile( string filePath ){
 
         try{
-            var fs = new FileStream(filePath, FileMode.Create, FileAccess.Write);
+            using var fs = new FileStream(filePath, FileMode.Create, FileAccess.Write);
             var bin = new BinaryWriter(fs);
             // Writing char[] writes all 16 elements, trailing '\0' included, which keeps the
             // fixed-width layout the reader expects.
@@ -232,7 +232,7 @@ public class LastProjectorConfiguration : IBinaryFileSerializable{
         var binPath = fileDirectory + "Tweak.bin";
         try
         {
-            var fs = new FileStream(binPath, FileMode.Create, FileAccess.Write);
+            using var fs = new FileStream(binPath, FileMode.Create, FileAccess.Write);
             var bin = new BinaryWriter(fs);
             
             bin.Write(TweakBinaryData);
@@ -255,7 +255,7 @@ public class LastProjectorConfiguration : IBinaryFileSerializable{
                 // Here the file name uses the stored ColorMatcingId, which matches the naming used
                 // when the file was read.
                 var tweakParamPath = fileDirectory + "ParameterPj" + info.ColorMatcingId + ".bin";
-                var pjFs = new FileStream(tweakParamPath, FileMode.Create, FileAccess.Write);
+                using var pjFs = new FileStream(tweakParamPath, FileMode.Create, FileAccess.Write);
                 var pjBin = new BinaryWriter(pjFs);
                 pjBin.Write(info.TweakParamBinaryData);
                 pjFs.Close();

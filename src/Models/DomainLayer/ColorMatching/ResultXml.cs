@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Windows;
 using System.Xml.Serialization;
+using MultiProjectionAutoAlignment.Languages;
 using MultiProjectionAutoAlignment.Logger;
 using MultiProjectionAutoAlignment.Utilities;
 using System.Resources;
@@ -18,8 +19,16 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer.ColorMatching
         {
             var data = XmlSerializerUtil.Read<RESULT>(filePath);
 
-            // Without MESSAGES nothing is checked, even when CAN_CONTINUE is false.
-            if (data.MESSAGES == null) return;
+            // Without MESSAGES there is nothing to log, but an engine that cannot continue still
+            // fails.
+            if (data.MESSAGES == null)
+            {
+                if (!data.CAN_CONTINUE)
+                {
+                    throw new AutoAlignmentException(LanguageResource.Instance.AlgorithmErrorMessage_AdjustmentFailureErrorMessage);
+                }
+                return;
+            }
 
             var ci = System.Globalization.CultureInfo.CurrentUICulture;
             var logger = LoggerFactory.GetLoggerInstance();
@@ -43,7 +52,7 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer.ColorMatching
             if (!data.CAN_CONTINUE)
             {
                 // Each case throws, so only the first error is logged; when no error message is
-                // present, nothing is thrown.
+                // present, the engine's failure is reported without one.
                 foreach (var message in data.MESSAGES.Where(m => m.TYPE == "Error"))
                 {
                     switch(ci.Name)
@@ -59,6 +68,7 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer.ColorMatching
                             throw new AutoAlignmentException(message.ENGLISH);
                     }
                 }
+                throw new AutoAlignmentException(LanguageResource.Instance.AlgorithmErrorMessage_AdjustmentFailureErrorMessage);
             }
         }
     }

@@ -81,7 +81,7 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer.ColorMatching
         {
             try
             {
-                var fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
+                using var fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
                 var br = new BinaryReader(fs);
                 // ReadChars counts characters, not bytes, using the reader's default UTF-8
                 // encoding. It can return fewer than 16 near the end of the file, and the setter
@@ -118,7 +118,7 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer.ColorMatching
         {
             try
             {
-                var fs = new FileStream(filePath, FileMode.Create, FileAccess.Write);
+                using var fs = new FileStream(filePath, FileMode.Create, FileAccess.Write);
                 var bw = new BinaryWriter(fs);
                 // The whole 16-char buffer is written, including the terminator and any characters
                 // after it. With UTF-8, non-ASCII characters take more than one byte each, so the
