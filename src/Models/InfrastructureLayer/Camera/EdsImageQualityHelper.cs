@@ -129,11 +129,11 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
         /// <returns>Signed int value. (-2^7 to 2^7-1)</returns>
         private static int ByteToInt(int value)
         {
-            Byte num = (Byte)(value & 0xFF);
+            Byte bits = (Byte)(value & 0xFF);
             // Sign extension: values 128-255 get all upper bits set, e.g. 0xFE (254) becomes -256
             // | 254 = -2.
-            if (num < 128) { return num; }
-            return (-256 | num);
+            if (bits < 128) { return bits; }
+            return (-256 | bits);
         }
 
         /// <summary>
@@ -143,11 +143,11 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
         /// <returns>Signed int value. (-2^3 to 2^3-1)</returns>
         private static int FourBitsToInt(int value)
         {
-            Byte num = (Byte)(value & 0xF);
+            Byte bits = (Byte)(value & 0xF);
             // Same sign extension for four bits: 8-15 map to -8..-1, e.g. 0xE becomes -16 | 14 =
             // -2.
-            if (num < 8) { return num; }
-            return (-16 | num);
+            if (bits < 8) { return bits; }
+            return (-16 | bits);
         }
     }
 }
