@@ -462,7 +462,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
         {
             // Collects every SDK reference that gets created, so the finally block can release all
             // of them in one place, however far the sequence got.
-            var ms = new List<IntPtr>();
+            var references = new List<IntPtr>();
             byte[] bytes = null;
             // The early returns inside this try block still run the finally block, so an early
             // failure still releases every reference made before it.
@@ -472,13 +472,13 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
                 // the live-view image reference.
                 if (this.EdsdkWrapper.EdsCreateMemoryStream(0, out IntPtr stream) != EdsError.EDS_ERR_OK)
                     return null;
-                ms.Add(stream);
+                references.Add(stream);
 
                 // The live-view image reference is bound to the memory stream, so downloading into
                 // it fills that stream.
                 if (this.EdsdkWrapper.EdsCreateEvfImageRef(stream, out IntPtr evfImageRef) != EdsError.EDS_ERR_OK)
                     return null;
-                ms.Add(evfImageRef);
+                references.Add(evfImageRef);
 
                 // This needs live view to be active on the camera. If it is not, this step fails
                 // and the method returns null.
@@ -504,7 +504,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
             {
                 // All references created by this point are released on every path, including the
                 // early null returns.
-                foreach (var item in ms)
+                foreach (var item in references)
                     this.EdsdkWrapper.EdsRelease(item);
             }
             // Reached only when every step succeeded. The returned MemoryStream wraps its own copy
