@@ -405,7 +405,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
                 err = this.EdsdkWrapper.EdsDownloadComplete(rawImage);
                 if (err != EdsError.EDS_ERR_OK)
                     throw new EdsException(err);
-                this._logger.LogDebug(string.Format("DownloadComplete"));
+                this._logger.LogDebug("DownloadComplete");
 
                 // ストリームの長さの取得
                 err = this.EdsdkWrapper.EdsGetLength(memoryStreamRef, out ulong data_stream_length);
@@ -436,7 +436,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
                     Marshal.Copy(data_buffer, bytes, 0, (int)read_length);
                     // WriteAllBytes creates the file or overwrites it if it already exists.
                     File.WriteAllBytes(urlImgFile, bytes);
-                    this._logger.LogDebug($"DecodeComplete");
+                    this._logger.LogDebug("DecodeComplete");
                 }
                 finally
                 {

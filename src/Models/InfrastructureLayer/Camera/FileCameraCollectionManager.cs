@@ -57,7 +57,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
             // Pictures are ordered by file name, ignoring case, so they come back in a stable
             // order whatever order the folder lists them in.
             var orderedFileNames = directory.SearchPictures().OrderBy(file => file, StringComparer.OrdinalIgnoreCase);
-            var fileCamera = new FileCamera(serialNumber, $"撮影済画像を返すFileCamera", orderedFileNames);
+            var fileCamera = new FileCamera(serialNumber, "撮影済画像を返すFileCamera", orderedFileNames);
 
             return fileCamera;
         }
