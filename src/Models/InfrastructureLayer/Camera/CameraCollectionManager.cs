@@ -99,10 +99,10 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
                 List<ICamera> cameraList = new List<ICamera>();
                 foreach (ICameraCollectionManager manager in _cameraCollectionManagerCollection)
                 {
-                    ICamera[] list = manager.FetchCameraCollection();
-                    for (int i = 0; i < list.Length; ++i)
+                    ICamera[] cameras = manager.FetchCameraCollection();
+                    for (int i = 0; i < cameras.Length; ++i)
                     {
-                        ICamera camera = list[i];
+                        ICamera camera = cameras[i];
                         cameraList.Add(camera);
                     }
                 }

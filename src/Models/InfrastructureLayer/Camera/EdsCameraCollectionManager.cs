@@ -133,7 +133,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
                 {
                     // 初見のデバイスは、インスタンス化し、コレクションに格納する
                     EdsCamera? knownCamera =
-                        _cameraCollection.FirstOrDefault(obj => obj.RawCamera == rawCamera);
+                        _cameraCollection.FirstOrDefault(camera => camera.RawCamera == rawCamera);
 
                     // A camera is matched by its native reference. A reference seen before keeps
                     // its existing instance, so that instance's state survives the rescan, and an
