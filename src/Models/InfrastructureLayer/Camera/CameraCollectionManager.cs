@@ -102,8 +102,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
                     ICamera[] cameras = manager.FetchCameraCollection();
                     for (int i = 0; i < cameras.Length; ++i)
                     {
-                        ICamera camera = cameras[i];
-                        cameraList.Add(camera);
+                        cameraList.Add(cameras[i]);
                     }
                 }
                 // Each call replaces the cached array rather than merging with it, so cameras that

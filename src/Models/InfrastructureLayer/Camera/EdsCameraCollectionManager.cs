@@ -157,7 +157,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
 
                 // This is array covariance. The array still holds EdsCamera elements, so storing
                 // any other ICamera into it throws ArrayTypeMismatchException.
-                return _cameraCollection as ICamera[];
+                return _cameraCollection;
             }
         }
 

@@ -22,7 +22,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
 
         #region コンストラクタ
 
-        public SettableExposure(ICamera camera, Rational maxValue, Rational minValue)
+        public SettableExposure(ICamera camera, Rational maxShutterSpeed, Rational minShutterSpeed)
         {
             // Only EdsCamera can report its valid settings. Any other camera gets empty lists.
             if (camera is EdsCamera edsCamera)
@@ -45,8 +45,6 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
                 // entries with equal Ev keep their aperture-major order.
                 AllSettableExposureList = tempList.OrderBy(p => p.Ev).ToArray();
 
-                Rational maxShutterSpeed = maxValue;
-                Rational minShutterSpeed = minValue;
                 // Both bounds are inclusive and compare shutter speed only; aperture is not
                 // limited here.
                 SettableExposureListForColorMatching = AllSettableExposureList.Where(p => { return (minShutterSpeed <= p.ShutterSpeed && p.ShutterSpeed <= maxShutterSpeed); }).ToArray();
