@@ -218,10 +218,6 @@ namespace EdsdkLib
                                                 int inParam,
                                                 out uint outPropertyData)
         {
-            // Raw result copied out of unmanaged memory; stays 0 only if the marshal step is
-            // skipped, which it never is here.
-            uint ptr = 0;
-
             // Prepare the memory area and pointer passed into the EDSDK
             Type type = typeof(uint);
             // Size must match what the SDK writes for this property, so a uint property reads
@@ -235,9 +231,7 @@ namespace EdsdkLib
             Edsdk.EdsError err = EdsGetPropertyData(inRef, inPropertyId, inParam, size, propertyData);
 
             // Push the data we're interested in back out
-            ptr = (uint)Marshal.PtrToStructure(propertyData, type);
-
-            outPropertyData = ptr;
+            outPropertyData = (uint)Marshal.PtrToStructure(propertyData, type);
 
             //Free the memory used for the outV&pr data pointer
             Marshal.FreeHGlobal(propertyData);
@@ -256,8 +250,6 @@ namespace EdsdkLib
         {
             // Marshalled as a whole struct, so the EdsTime layout must match the native one field
             // for field.
-            EdsTime priv = new EdsTime();
-
             // Prepare the memory area and pointer passed into the EDSDK
             Type type = typeof(EdsTime);
             // Marshal.SizeOf uses the managed layout attributes of EdsTime, so changing that
@@ -269,9 +261,7 @@ namespace EdsdkLib
             Edsdk.EdsError err = EdsGetPropertyData(inRef, inPropertyId, inParam, size, propertyData);
 
             // Push the data we're interested in back out
-            priv = (EdsTime)Marshal.PtrToStructure(propertyData, type);
-
-            outPropertyData = priv;
+            outPropertyData = (EdsTime)Marshal.PtrToStructure(propertyData, type);
 
             //Free the memory used for the outV&pr data pointer
             Marshal.FreeHGlobal(propertyData);
@@ -294,9 +284,7 @@ namespace EdsdkLib
             Edsdk.EdsError err = EdsGetPropertyData(inRef, inPropertyId, inParam, size, propertyData);
 
             // Push the data we're interested in back out
-            String val = err == Edsdk.EdsError.EDS_ERR_OK ? (string)Marshal.PtrToStringAnsi(propertyData) : string.Empty;
-
-            outPropertyData = val;
+            outPropertyData = err == Edsdk.EdsError.EDS_ERR_OK ? Marshal.PtrToStringAnsi(propertyData) : string.Empty;
 
             //Free the memory used for the outV&pr data pointer
             Marshal.FreeHGlobal(propertyData);
