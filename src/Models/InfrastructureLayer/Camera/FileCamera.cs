@@ -570,14 +570,14 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
 
             // Only used to log the file name a real camera would have produced; no file is created
             // here.
-            ApplicationPicturesDirectory dummy = new ApplicationPicturesDirectory();
+            ApplicationPicturesDirectory picturesDirectory = new ApplicationPicturesDirectory();
 
             this._logger.LogInfo(
                 string.Format(
                     CultureInfo.InvariantCulture,
                     "Captured image path {0} instead {1}",
                     file,
-                    dummy.CreateImageFileName(System.Drawing.Imaging.ImageFormat.Jpeg)),
+                    picturesDirectory.CreateImageFileName(System.Drawing.Imaging.ImageFormat.Jpeg)),
                 nameof(this.CaptureImageFileName),
                 this.GetSourceCodeFilePath(),
                 this.GetSourceCodeLineNumber());

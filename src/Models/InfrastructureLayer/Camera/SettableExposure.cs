@@ -30,20 +30,20 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
                 double[] apertureValueList = edsCamera.FetchValidApertureValueProperties();
                 Rational[] shutterSpeedValueList = edsCamera.FetchValidShutterSpeedProperties();
 
-                List<ExposureParameter> tempList = new List<ExposureParameter>();
+                List<ExposureParameter> exposureList = new List<ExposureParameter>();
                 // Every aperture is paired with every shutter speed, so the list size is apertures
                 // × shutters. For example, 10 apertures and 20 speeds give 200 entries.
                 for (int i = 0; i < apertureValueList.Length; ++i)
                 {
                     for (int j = 0; j < shutterSpeedValueList.Length; ++j)
                     {
-                        tempList.Add(new ExposureParameter(apertureValueList[i], shutterSpeedValueList[j]));
+                        exposureList.Add(new ExposureParameter(apertureValueList[i], shutterSpeedValueList[j]));
                     }
                 }
 
                 // The binary search depends on this ascending Ev order. OrderBy is stable, so
                 // entries with equal Ev keep their aperture-major order.
-                AllSettableExposureList = tempList.OrderBy(p => p.Ev).ToArray();
+                AllSettableExposureList = exposureList.OrderBy(p => p.Ev).ToArray();
 
                 // Both bounds are inclusive and compare shutter speed only; aperture is not
                 // limited here.
