@@ -337,7 +337,7 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
             {
                 // Assumes live view is running, because _camera is dereferenced without a null
                 // check.
-                _camera!.UpdataLiveViewExposureCompensation(e._exposureCompensation);
+                _camera!.UpdataLiveViewExposureCompensation(e.ExposureCompensation);
             }
         }
         /// <summary>
@@ -349,7 +349,7 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
         {
             lock (_operationMutex)
             {
-                (_camera as EdsCamera)?.UpdateLiveViewIsoValue(e._isoValue);
+                (_camera as EdsCamera)?.UpdateLiveViewIsoValue(e.IsoValue);
             }
         }
 

@@ -9,10 +9,10 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
     /// </summary>
     public class ApplyExposureCompensationToLiveViewEventArgs : EventArgs
     {
-        public Rational _exposureCompensation { get; private set; }
+        public Rational ExposureCompensation { get; private set; }
         public ApplyExposureCompensationToLiveViewEventArgs(Rational exposureCompensation)
         {
-            _exposureCompensation = exposureCompensation;
+            ExposureCompensation = exposureCompensation;
         }
     }
 }

@@ -8,10 +8,10 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.Camera
     /// </summary>
     public class ApplyIsoSpeedToLiveViewEventArgs : EventArgs
     {
-        public int _isoValue { get; private set; }
+        public int IsoValue { get; private set; }
         public ApplyIsoSpeedToLiveViewEventArgs(int isoValue)
         {
-            _isoValue = isoValue;
+            IsoValue = isoValue;
         }
     }
 }
