@@ -127,10 +127,9 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer
                 requestPacket.Add((byte)(crc)); // CRC16 (Low Byte)
 
                 // 工場モードコマンドの送受信
-                var MaxRetry = SendReceiveTryTimes;
                 // This loop makes SendReceiveTryTimes - 1 attempts, two with the current value.
                 // The final attempt below is made separately so that its failure can be reported.
-                for (int i = 0; i < MaxRetry - 1; i++)
+                for (int i = 0; i < SendReceiveTryTimes - 1; i++)
                 {
                     // No wait before the first attempt. Later attempts wait WaitTimeBeforeRetry
                     // first.
@@ -553,7 +552,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer
             if (!response.IsOk)
                 throw new FactoryCommandException(_socketCommunication.IpaddressOfProjector, LanguageResource.Instance.ProjectorMessage_CommunicationErrorMessage);
 
-            return new FactoryCommandResponse<byte?>(response.ResponseCode, null).ResponseCode;
+            return response.ResponseCode;
         }
 
 
@@ -775,7 +774,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer
             var commandContent = new List<byte>();
             commandContent.AddRange(tableInfo.ToArray());
 
-            var res = SendFactoryCommand((UInt16)executeCmd, commandContent.ToArray());
+            var res = SendFactoryCommand(executeCmd, commandContent.ToArray());
             if (!res.IsOk)
                 throw new FactoryCommandException(_socketCommunication.IpaddressOfProjector, LanguageResource.Instance.ProjectorMessage_CommunicationErrorMessage);
 
@@ -822,7 +821,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer
             commandContent.AddRange(BitConverter.GetBytes(tableInfo));
             commandContent.AddRange(lut);
 
-            var res = SendFactoryCommand((UInt16)executeCmd, commandContent.ToArray());
+            var res = SendFactoryCommand(executeCmd, commandContent.ToArray());
             if (!res.IsOk)
                 throw new FactoryCommandException(_socketCommunication.IpaddressOfProjector, LanguageResource.Instance.ProjectorMessage_CommunicationErrorMessage);
 
@@ -854,7 +853,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer
             // bindingInfo is sent as a 4-byte little-endian int.
             commandContent.AddRange(BitConverter.GetBytes(bindingInfo));
 
-            var res = SendFactoryCommand((UInt16)executeCmd, commandContent.ToArray());
+            var res = SendFactoryCommand(executeCmd, commandContent.ToArray());
             if (!res.IsOk)
                 throw new FactoryCommandException(_socketCommunication.IpaddressOfProjector, LanguageResource.Instance.ProjectorMessage_CommunicationErrorMessage);
 
@@ -917,7 +916,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer
             commandContent.AddRange(BitConverter.GetBytes(bindingInfo));
             commandContent.AddRange(BitConverter.GetBytes((UInt16)tableNo));
 
-            var res = SendFactoryCommand((UInt16)executeCmd, commandContent.ToArray());
+            var res = SendFactoryCommand(executeCmd, commandContent.ToArray());
             if (!res.IsOk)
                 throw new FactoryCommandException(_socketCommunication.IpaddressOfProjector, LanguageResource.Instance.ProjectorMessage_CommunicationErrorMessage);
 
@@ -940,7 +939,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer
             commandContent.AddRange(BitConverter.GetBytes(bindingInfo));
             commandContent.AddRange(BitConverter.GetBytes((UInt16)tableNo));
 
-            var res = SendFactoryCommand((UInt16)executeCmd, commandContent.ToArray());
+            var res = SendFactoryCommand(executeCmd, commandContent.ToArray());
             if (!res.IsOk)
                 throw new FactoryCommandException(_socketCommunication.IpaddressOfProjector, LanguageResource.Instance.ProjectorMessage_CommunicationErrorMessage);
 
