@@ -319,11 +319,11 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer
             ushort unicastPasscode = BitConverter.ToUInt16(response.Content, 2);
             //#### それぞれのパスコードをXORした値が、実際に有効なパスコード
             //#### XOR 演算を行った値(32bit)の 下位 16bit が、有効なパスコードになる
-            var tmp = multicastPasscode ^ unicastPasscode;
+            var xorPasscode = multicastPasscode ^ unicastPasscode;
             // The XOR result is written high byte first and then read back with little-endian
             // BitConverter, so its two bytes are swapped. For example, 0x1234 becomes 0x3412.
             // SendSetOnOffState then sends that value high byte first.
-            var bits = new byte[] { (byte)((tmp >> 8) & 0xff), (byte)(tmp & 0xff) };
+            var bits = new byte[] { (byte)((xorPasscode >> 8) & 0xff), (byte)(xorPasscode & 0xff) };
             var passcode = BitConverter.ToUInt16(bits, 0);
 
             return new FactoryCommandResponse<ushort?>(FactoryCommandResponseCode.Ok, passcode);
@@ -485,9 +485,9 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer
             content.Add(address);
 
             // Block (1byte)
-            byte addr = (byte)block;
+            byte blockValue = (byte)block;
             // The InputBlock value is sent as a single byte.
-            content.Add(addr);
+            content.Add(blockValue);
 
             // Mode (1byte)
             var mode = 0x06; // Full Green
