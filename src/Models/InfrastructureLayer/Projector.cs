@@ -514,7 +514,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer
                 return;
             }
 
-            bool err = false;
+            bool testPatternOn = false;
             try
             {
                 var webTestPatternStateResult = factoryCommand.SendGetWebTestPatternState();
@@ -568,7 +568,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer
                 }
                 // From here the test pattern is on, either already or just now. The flag tells the
                 // finally block it may need switching off.
-                err = true;
+                testPatternOn = true;
 
                 // サポートしていれば常にパネルサイズを取得できるはず
                 Size? panelSize;
@@ -592,7 +592,7 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer
                 // need it open.
                 if (WebApiSupport.Equals(true) == false)
                 {
-                    if (err)
+                    if (testPatternOn)
                     {
                         FcmdSetWebTestPatternState(factoryCommand, false);
                     }
