@@ -244,16 +244,16 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer
 
                 // Each reply builds a temporary projector; when the serial number is already
                 // known, the existing entry is kept instead.
-                Projector temp = ReceiveWorker(CreateProjector(e.IPAddress));
+                Projector projector = ReceiveWorker(CreateProjector(e.IPAddress));
 
-                if (temp == null)
+                if (projector == null)
                 {
                     return;
                 }
 
-                _logger.LogInfo(string.Format(CultureInfo.InvariantCulture, "(DetectProjector) {0}", temp.ToString()));
+                _logger.LogInfo(string.Format(CultureInfo.InvariantCulture, "(DetectProjector) {0}", projector.ToString()));
 
-                InternalRaiseProjectorDetected(temp);
+                InternalRaiseProjectorDetected(projector);
             }
         }
 
