@@ -377,9 +377,8 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.WebApi
 							break;
 					}
 				}
-				var markerPositionRotate = data;
-				var test = new MarkerRequestInformation(markerPositionRotate, length, thickness, markerColor, selectMarkerColor, lineColor, selectPosition);
-				Draw(MakeWebApiUrl("/v1/stroke-rect-with-marker"), test);
+				var request = new MarkerRequestInformation(data, length, thickness, markerColor, selectMarkerColor, lineColor, selectPosition);
+				Draw(MakeWebApiUrl("/v1/stroke-rect-with-marker"), request);
 			}
 		}
 
