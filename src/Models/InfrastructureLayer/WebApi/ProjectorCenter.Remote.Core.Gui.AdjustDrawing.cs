@@ -172,10 +172,10 @@ namespace MultiProjectionAutoAlignment.Models.InfrastructureLayer.WebApi
       if (json == null) { throw new ArgumentNullException(nameof(json)); }
       // The deserializer fills _rectangle without running a constructor, so its null check is
       // skipped.
-      var x = JsonSerializer.DeserializeFromString<CalcTextSizeResponseInformation>(json);
+      var deserialized = JsonSerializer.DeserializeFromString<CalcTextSizeResponseInformation>(json);
       // Passing the result through the private constructor makes a response with no "rect" field
       // throw ArgumentNullException here instead of failing later in Rectangle.
-      return new CalcTextSizeResponseInformation(x._rectangle);
+      return new CalcTextSizeResponseInformation(deserialized._rectangle);
     }
   }
 
