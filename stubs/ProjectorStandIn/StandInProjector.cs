@@ -107,8 +107,8 @@ namespace ProjectorStandIn
         private StandInProjector(IPAddress address, int webPort, int discoveryPort)
         {
             this.Address = address;
-            byte[] b = address.GetAddressBytes();
-            string id = string.Format(CultureInfo.InvariantCulture, "{0:D3}{1:D3}", b[2], b[3]);
+            byte[] bytes = address.GetAddressBytes();
+            string id = string.Format(CultureInfo.InvariantCulture, "{0:D3}{1:D3}", bytes[2], bytes[3]);
             this._defaults = new Dictionary<string, string>
             {
                 ["POWER"] = "ON", ["PRODSN"] = "\"SA" + id + "\"", ["PJ_NAME"] = "\"NAME" + id + "\"",
@@ -260,8 +260,8 @@ namespace ProjectorStandIn
                     return "i:OK";
                 case "PDCA":
                     if (!IsIntegers(newValue, 4)) { return "e:000A"; }
-                    string[] p = newValue.Split(',');
-                    this.Values["PDCA," + p[0] + "," + p[1]] = p[2] + "," + p[3];
+                    string[] parts = newValue.Split(',');
+                    this.Values["PDCA," + parts[0] + "," + parts[1]] = parts[2] + "," + parts[3];
                     return "i:OK";
                 case "FCMD_PORT":
                     if (newValue != "OPEN" && newValue != "CLOSE") { return "e:000A"; }
@@ -330,10 +330,10 @@ namespace ProjectorStandIn
         private bool InMovableArea(string corners)
         {
             var range = this.MovableArea();
-            int[] v = corners.Split(',').Select(s => int.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+            int[] values = corners.Split(',').Select(s => int.Parse(s, CultureInfo.InvariantCulture)).ToArray();
             for (int i = 0; i < 8; i += 2)
             {
-                if (v[i] < range.MinH || range.MaxH < v[i] || v[i + 1] < range.MinV || range.MaxV < v[i + 1])
+                if (values[i] < range.MinH || range.MaxH < values[i] || values[i + 1] < range.MinV || range.MaxV < values[i + 1])
                 {
                     return false;
                 }
@@ -408,7 +408,7 @@ namespace ProjectorStandIn
             }
         }
 
-        private uint HandleFactoryCommand(ushort command, byte[] p, out byte[] data)
+        private uint HandleFactoryCommand(ushort command, byte[] payload, out byte[] data)
         {
             data = new byte[0];
             switch (command)
@@ -426,45 +426,45 @@ namespace ProjectorStandIn
                     // The passcode arrives as the XOR of the two halves, low byte first; it is good for one set.
                     int? expected = this._passcode;
                     this._passcode = null;
-                    if (p.Length != 3 || expected != (p[0] | (p[1] << 8)))
+                    if (payload.Length != 3 || expected != (payload[0] | (payload[1] << 8)))
                     {
                         return StatusInvalidParameter;
                     }
-                    this.WebFunctions[(ushort)(command - 1)] = p[2] == 1;
+                    this.WebFunctions[(ushort)(command - 1)] = payload[2] == 1;
                     return StatusOk;
                 case 0x36E1:
-                    int[] gain = this.Gains.GetOrAdd(p[1], _ => new[] { 2048, 2048, 2048 });
-                    data = new[] { p[0], p[1] }.Concat(gain.SelectMany(g => BitConverter.GetBytes((ushort)g))).ToArray();
+                    int[] gain = this.Gains.GetOrAdd(payload[1], _ => new[] { 2048, 2048, 2048 });
+                    data = new[] { payload[0], payload[1] }.Concat(gain.SelectMany(g => BitConverter.GetBytes((ushort)g))).ToArray();
                     return StatusOk;
                 case 0x36E2:
-                    this.Gains[p[1]] = ReadGains(p, 2);
+                    this.Gains[payload[1]] = ReadGains(payload, 2);
                     return StatusOk;
                 case 0x36E4:
-                    this.GainTables[p[2]] = ReadGains(p, 3);
+                    this.GainTables[payload[2]] = ReadGains(payload, 3);
                     return StatusOk;
                 case 0x2A31: case 0x2A51:
                     data = this.Luts.GetOrAdd(LutBlock(command), _ => new byte[LutSize]);
                     return StatusOk;
                 case 0x2A32: case 0x2A52:
-                    if (p.Length != LutSize) { return StatusInvalidParameter; }
-                    this.Luts[LutBlock(command)] = p;
+                    if (payload.Length != LutSize) { return StatusInvalidParameter; }
+                    this.Luts[LutBlock(command)] = payload;
                     return StatusOk;
                 case 0x2A33: case 0x2A53:
-                    data = p.Take(2).Concat(this.LutTables.GetOrAdd((LutBlock(command), BitConverter.ToUInt16(p, 0)), _ => new byte[LutSize])).ToArray();
+                    data = payload.Take(2).Concat(this.LutTables.GetOrAdd((LutBlock(command), BitConverter.ToUInt16(payload, 0)), _ => new byte[LutSize])).ToArray();
                     return StatusOk;
                 case 0x2A34: case 0x2A54:
-                    if (p.Length != 2 + LutSize) { return StatusInvalidParameter; }
-                    this.LutTables[(LutBlock(command), BitConverter.ToUInt16(p, 0))] = p.Skip(2).ToArray();
+                    if (payload.Length != 2 + LutSize) { return StatusInvalidParameter; }
+                    this.LutTables[(LutBlock(command), BitConverter.ToUInt16(payload, 0))] = payload.Skip(2).ToArray();
                     return StatusOk;
                 case 0x2A83: case 0x2AA3:
-                    int found = this.Bindings.TryGetValue((LutBlock(command), BitConverter.ToInt32(p, 0)), out int table) ? table : -1;
-                    data = p.Take(4).Concat(BitConverter.GetBytes((short)found)).ToArray();
+                    int found = this.Bindings.TryGetValue((LutBlock(command), BitConverter.ToInt32(payload, 0)), out int table) ? table : -1;
+                    data = payload.Take(4).Concat(BitConverter.GetBytes((short)found)).ToArray();
                     return StatusOk;
                 case 0x2A84: case 0x2AA4:
-                    this.Bindings[(LutBlock(command), BitConverter.ToInt32(p, 0))] = BitConverter.ToUInt16(p, 4);
+                    this.Bindings[(LutBlock(command), BitConverter.ToInt32(payload, 0))] = BitConverter.ToUInt16(payload, 4);
                     return StatusOk;
                 case 0x2AB4:
-                    this.FactoryValues[command] = p.Take(4).ToArray();
+                    this.FactoryValues[command] = payload.Take(4).ToArray();
                     return StatusOk;
                 case 0x2AB8:
                     data = this.FactoryValues.TryGetValue(0x2AB4, out byte[] binding) ? binding : BitConverter.GetBytes(-1);
@@ -473,7 +473,7 @@ namespace ProjectorStandIn
                     data = this.FactoryValues.TryGetValue(0x200B, out byte[] frequency) ? frequency : new byte[1];
                     return StatusOk;
                 case 0x200B: case 0x206B: case 0x2052: case 0x20A2: case 0x30D2:
-                    this.FactoryValues[command] = p;
+                    this.FactoryValues[command] = payload;
                     return StatusOk;
                 default:
                     return StatusInvalidCommand;
@@ -486,10 +486,10 @@ namespace ProjectorStandIn
             return (command & 0xF0) == 0x30 || (command & 0xF0) == 0x80 ? 0x13 : 0x1E;
         }
 
-        private static int[] ReadGains(byte[] p, int offset)
+        private static int[] ReadGains(byte[] payload, int offset)
         {
-            if (p.Length != offset + 6) { throw new ArgumentException(nameof(p)); }
-            return new int[] { BitConverter.ToUInt16(p, offset), BitConverter.ToUInt16(p, offset + 2), BitConverter.ToUInt16(p, offset + 4) };
+            if (payload.Length != offset + 6) { throw new ArgumentException(nameof(payload)); }
+            return new int[] { BitConverter.ToUInt16(payload, offset), BitConverter.ToUInt16(payload, offset + 2), BitConverter.ToUInt16(payload, offset + 4) };
         }
 
         private static byte[] ReadExactly(Stream stream, int count)
@@ -683,8 +683,8 @@ namespace ProjectorStandIn
 
         public static DiscoveryResponder Register(StandInProjector projector, int port)
         {
-            byte[] b = projector.Address.GetAddressBytes();
-            var endPoint = new IPEndPoint(new IPAddress(new byte[] { b[0], b[1], b[2], 255 }), port);
+            byte[] bytes = projector.Address.GetAddressBytes();
+            var endPoint = new IPEndPoint(new IPAddress(new byte[] { bytes[0], bytes[1], bytes[2], 255 }), port);
             lock (s_responders)
             {
                 if (!s_responders.TryGetValue(endPoint, out DiscoveryResponder responder))
