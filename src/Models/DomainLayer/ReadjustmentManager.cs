@@ -451,7 +451,7 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
         /// </summary>
         private static IEnumerable<ReadjustmentProjectorInfo> RemoveElementByProjector(IEnumerable<ReadjustmentProjectorInfo> projectorInformations, IEnumerable<Projector> projectors)
         {
-            return projectorInformations.Where( ( @_ ) => !projectors.Any( ( __ ) => __.EqualProjectorSerialNumber( @_.SerialNumber ) ) );
+            return projectorInformations.Where( ( info ) => !projectors.Any( ( projector ) => projector.EqualProjectorSerialNumber( info.SerialNumber ) ) );
         }
         [Obsolete("プロジェクターの電源は入っている前提のためこの関数は使用しません。")]
         public void ProjectorPowerOn(IEnumerable<Projector> projectors, DateTime timeup, TimeSpan delay, ProgressReport progressReport, CancellationToken ct)
