@@ -200,7 +200,7 @@ namespace MultiProjectionAutoAlignment.Models.ApplicationLayer
                 adjustmentProgress.Update(0,"call _appContext.StackAlinment.StackAlinmentExecuteAsync");
                 // The async alignment runs on the thread pool and is waited on, so this method stays
                 // synchronous; a failure arrives wrapped in an AggregateException.
-                Task.Run(() => _stackAlinment.StackAlinmentExecuteAsync(camera: camera, projectors: projectors, referenceProjector: referenceProjector, progress: adjustmentProgress, ctSource: ct)).Wait();
+                Task.Run(() => _stackAlinment.StackAlinmentExecuteAsync(camera: camera, projectors: projectors, referenceProjector: referenceProjector, progress: adjustmentProgress, ct: ct)).Wait();
             }
             finally
             {

@@ -28,9 +28,9 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
         /// <param name="projectors">プロジェクター</param>
         /// <param name="referenceProjector">基準プロジェクター</param>
         /// <param name="progress">進捗</param>
-        /// <param name="ctSource">中断トークン</param>
+        /// <param name="ct">中断トークン</param>
         /// <exception cref="AutoAlignmentException">マーカーが見つからない、または四隅補正値を設定できなかった</exception>
-        public async Task StackAlinmentExecuteAsync(ICamera camera, IEnumerable<Projector> projectors, Projector referenceProjector, IProgress<int> progress, CancellationToken ctSource)
+        public async Task StackAlinmentExecuteAsync(ICamera camera, IEnumerable<Projector> projectors, Projector referenceProjector, IProgress<int> progress, CancellationToken ct)
         {
             if (projectors == null) { throw new ArgumentNullException(nameof(projectors)); }
             if (referenceProjector == null) { throw new ArgumentNullException(nameof(referenceProjector)); }
@@ -42,9 +42,9 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
             {
                 for (int i = 0; i < targets.Length; i++)
                 {
-                    ctSource.ThrowIfCancellationRequested();
+                    ct.ThrowIfCancellationRequested();
                     ProgressReport subProgress = progressReport.CreateSubProgressReport(90.0 * i / targets.Length, 90.0 * (i + 1) / targets.Length);
-                    homographies[targets[i]] = await _calcHomography.Execute(targets[i], camera, subProgress, ctSource).ConfigureAwait(false);
+                    homographies[targets[i]] = await _calcHomography.Execute(targets[i], camera, subProgress, ct).ConfigureAwait(false);
                 }
 
                 // 基準プロジェクターの画像の四隅(カメラ座標)
@@ -52,7 +52,7 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
                 FourPoints<Point2f> cameraPoints = _calcKeystone.TransformProjectorToCameraPoints(homographies[reference], CalcKeystoneParameter.GetPanelCorners(reference));
                 foreach (Projector projector in targets.Where(b => b != reference))
                 {
-                    ctSource.ThrowIfCancellationRequested();
+                    ct.ThrowIfCancellationRequested();
                     FourCornerKeystone keystone = _calcKeystone.Execute(homographies[projector], projector, cameraPoints);
                     if (!UserCommandUtilities.SendSetKeystoneMode(projector.UserCommand, KeystoneMode.FourCorner)
                         || !UserCommandUtilities.SendSetFourCornerKeystone(projector.UserCommand, keystone))
