@@ -95,22 +95,22 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
                 throw new ArgumentNullException(nameof(projectors));
             }
 
-            List<Projector> q = new List<Projector>();
+            List<Projector> newProjectors = new List<Projector>();
             foreach (Projector projector in projectors)
             {
                 // Projectors are matched by serial number, not by reference. Duplicates in the
                 // input and projectors already backed up are both skipped, so the first stored
                 // values are kept. This matters because a second store would otherwise capture
                 // settings that were already altered.
-                if (q.Any(b => projector.EqualProjectorSerialNumber(b)) == false &&
+                if (newProjectors.Any(b => projector.EqualProjectorSerialNumber(b)) == false &&
                     this._parameters.Any(b => projector.EqualProjectorSerialNumber(b.Key)) == false)
                 {
-                    q.Add(projector);
+                    newProjectors.Add(projector);
                 }
             }
             // StoreWorker runs during ToArray and sends commands to each new projector. If one
             // throws, _parameters is left unchanged for the whole batch.
-            this._parameters = this._parameters.Concat(q.Select(
+            this._parameters = this._parameters.Concat(newProjectors.Select(
                 b => new KeyValuePair<Projector, TemporaryKeystoneBackupParameter>(b, StoreWorker(b)))
                 ).ToArray();
         }
