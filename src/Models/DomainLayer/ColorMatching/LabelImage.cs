@@ -20,8 +20,8 @@ public class LabelImage : BindableBase
     public LabelImage()
     {
         LabelImageNames = new List<string>();
-        var roamingDirectory = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-        _directory = Path.Combine(roamingDirectory, "ExampleVendor", "Multi-projection Support Software", "ColorMatching");
+        var localAppData = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+        _directory = Path.Combine(localAppData, "ExampleVendor", "Multi-projection Support Software", "ColorMatching");
         _detectOutputDirectory = _directory + "/" + "DetectData/Output" + "/";
     }
 
@@ -74,7 +74,7 @@ public class LabelImage : BindableBase
             
             // The canvas takes its size from the first non-target label, so at least one other
             // label must exist or this indexing throws.
-            using var image3 = new Mat(labelMatList[0].Size(), MatType.CV_8UC3, new Scalar(0));
+            using var canvas = new Mat(labelMatList[0].Size(), MatType.CV_8UC3, new Scalar(0));
             var pointlist = new List<OpenCvSharp.Point>();
             var targetPointlist = new List<OpenCvSharp.Point>();
             
@@ -98,7 +98,7 @@ public class LabelImage : BindableBase
                 var points = new List<List<OpenCvSharp.Point>>(){pointlist};
                 // The white pixels are passed in scan order as the vertices of a single polygon,
                 // so the fill follows that path and not the block's outline.
-                Cv2.FillPoly(image3, points, Scalar.White);//取得した座標群を結んでできる領域を白く塗りつぶしている
+                Cv2.FillPoly(canvas, points, Scalar.White);//取得した座標群を結んでできる領域を白く塗りつぶしている
             }
             
             //最後に詳細位置合わせを実施するブロックを赤色でベタ塗りする
@@ -117,9 +117,9 @@ public class LabelImage : BindableBase
                 var targetPoints = new List<List<OpenCvSharp.Point>>() { targetPointlist };
                 // Red is filled after all the white fills, so the target stays red where it
                 // overlaps other blocks.
-                Cv2.FillPoly(image3, targetPoints, Scalar.Red);//取得した座標群を結んでできる領域を赤く塗りつぶしている
+                Cv2.FillPoly(canvas, targetPoints, Scalar.Red);//取得した座標群を結んでできる領域を赤く塗りつぶしている
 
-            OutputImage = image3.ToBitmapSource();
+            OutputImage = canvas.ToBitmapSource();
         }
         finally 
         {
@@ -162,7 +162,7 @@ public class LabelImage : BindableBase
 
             
             // The canvas size comes from the first label, so the label list must not be empty.
-            using var image3 = new Mat(labelMatList[0].Size(), MatType.CV_8UC3, new Scalar(0));//なぞった後のMatを定義
+            using var canvas = new Mat(labelMatList[0].Size(), MatType.CV_8UC3, new Scalar(0));//なぞった後のMatを定義
             var pointlist = new List<OpenCvSharp.Point>();
             var targetPointlist = new List<OpenCvSharp.Point>();
             
@@ -182,7 +182,7 @@ public class LabelImage : BindableBase
                     }
                 }
                 var points = new List<List<OpenCvSharp.Point>>(){pointlist};
-                Cv2.FillPoly(image3, points, Scalar.White);//取得した座標群を結んでできる領域を白く塗りつぶしている
+                Cv2.FillPoly(canvas, points, Scalar.White);//取得した座標群を結んでできる領域を白く塗りつぶしている
             }
             
             //最後に詳細位置合わせを実施するブロックを赤色でベタ塗りする
@@ -205,11 +205,11 @@ public class LabelImage : BindableBase
                     if(targetPointlist.Count > 0)
                     {
                         var targetPoints = new List<List<OpenCvSharp.Point>>() { targetPointlist };
-                        Cv2.FillPoly(image3, targetPoints, Scalar.Red);//取得した座標群を結んでできる領域を赤く塗りつぶしている
+                        Cv2.FillPoly(canvas, targetPoints, Scalar.Red);//取得した座標群を結んでできる領域を赤く塗りつぶしている
                     }
                 }
 
-            OutputImage = image3.ToBitmapSource();
+            OutputImage = canvas.ToBitmapSource();
         }
         finally
         {
