@@ -208,15 +208,15 @@ namespace MultiProjectionAutoAlignment.Models.ApplicationLayer
 
                 //プロジェクターの自動露出調整
                 _logger.LogDebug("自動露出処理");
-                IProgress<int> subProgress = _progressReport.CreateSubProgressReport(8, 20);
-                _automaticExposureCalculator.ExecuteAutomaticExposureCalculatorIso(camera, projectors, subProgress, ct);
+                IProgress<int> exposureProgress = _progressReport.CreateSubProgressReport(8, 20);
+                _automaticExposureCalculator.ExecuteAutomaticExposureCalculatorIso(camera, projectors, exposureProgress, ct);
 
                 // The first projector in the sequence is used as the reference; the
                 // referenceProjector argument is not used.
                 _specifiedAdjustment.Initialize(projectors, projectors.First());
 
-                IProgress<int> subProgress2 = _progressReport.CreateSubProgressReport(20, 100);
-                _specifiedAdjustment.ViewMarkerForAlign(camera, subProgress2, ct);
+                IProgress<int> markerProgress = _progressReport.CreateSubProgressReport(20, 100);
+                _specifiedAdjustment.ViewMarkerForAlign(camera, markerProgress, ct);
             }
             catch (Exception ex)
             {
