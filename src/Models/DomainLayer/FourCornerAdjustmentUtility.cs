@@ -90,8 +90,7 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer
             // integer division. For example, a click at X=320 on a 640-wide view with a 6000-wide
             // image gives X=3000. The homography then maps that single point to the projector
             // panel.
-            var clickedPointOnProj = new[] { clickedPointOnCam };
-            return keystoneCalculator.TransformCameraToProjectorPoints(homograpy, clickedPointOnProj)[0];
+            return keystoneCalculator.TransformCameraToProjectorPoints(homograpy, new[] { clickedPointOnCam })[0];
         }
     }
 }
