@@ -69,7 +69,7 @@ namespace MultiProjectionAutoAlignment.Models.DomainLayer {
             param.KeystoneModeTemp = UserCommandUtilities.SendGetCommand(ucmd.SendGetKeystoneModeCommand);
             // Vertical/horizontal and four-corner keystone values can only be read while the
             // matching mode is active, so the mode is switched to each in turn; this overwrites
-            // the projector's mode, which line 72 puts back to the value saved on line 66.
+            // the projector's mode, which the last call puts back to the value saved above.
             UserCommandUtilities.SendSetKeystoneMode(ucmd, KeystoneMode.VerticalHorizontal);
             param.VerticalKeystoneTemp = UserCommandUtilities.SendGetCommand(ucmd.SendGetVerticalKeystoneCommand);
             param.HorizontalKeystoneTemp = UserCommandUtilities.SendGetCommand(ucmd.SendGetHorizontalKeystoneCommand);
