@@ -114,8 +114,8 @@ public class LastProjectorConfiguration : IBinaryFileSerializable{
         ClassVersion = ConstClassVersion.ToCharArray();
         ProjectorNum = (uint)projectors.Length;
 
-        var pjConfig = new FileInfo(binPath);
-        TweakBinarySize = (uint)pjConfig.Length;
+        var tweakFileInfo = new FileInfo(binPath);
+        TweakBinarySize = (uint)tweakFileInfo.Length;
         TweakBinaryData = new byte[(int)TweakBinarySize];
         // Select reads one byte for each element of the zeroed array, so the whole file is read in
         // order; a file of 3 bytes gives 3 ReadByte calls.
