@@ -33,10 +33,9 @@ public class LastProjectorConfigurationInfo {
                 _serialNumber[value.Length] = '\0' ;
             }
 
-            string str = new string(_serialNumber);
             // Trim also removes any chars left over after '\0' from an earlier, longer value only
             // when they are '\0'; leftover letters after the terminator remain in the string.
-            StringSerialNumber = str.Trim('\0');
+            StringSerialNumber = new string(_serialNumber).Trim('\0');
         }
     }
     public string StringSerialNumber { get; set; }
@@ -63,8 +62,7 @@ public class LastProjectorConfigurationInfo {
                 _productName[value.Length] = '\0' ;
             }
 
-            string str = new string(_productName);
-            StringProductName = str.Trim('\0');
+            StringProductName = new string(_productName).Trim('\0');
         }
     }
     public string StringProductName { get; set; }
