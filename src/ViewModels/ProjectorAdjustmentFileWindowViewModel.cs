@@ -453,7 +453,7 @@ namespace MultiProjectionAutoAlignment.ViewModels
                 // added. A row that is not On therefore enters the list unchecked and disabled.
                 UpdateParameterForSelectProjector(newProjectorRow);
                 // Checkedプロパティを有効化するタイミングで非同期に値を変更する（CPU負荷削減）操作させないと結構なCPU負荷がかかる。
-                newProjectorRow.ProjectorLayoutAssginChanged +=
+                newProjectorRow.CheckedChanged +=
                     async (sender2, e2) => await Task.Factory.StartNew(() => OnStackProjectorCheckedChanged(sender2, e2));
                lock (_mutexProjectors)
                 {

@@ -14,7 +14,7 @@ namespace MultiProjectionAutoAlignment.ViewModels
         /// <summary>
         /// Checkedプロパティが変更されたときに発生するイベント
         /// </summary>
-        public event EventHandler<DataEventArgs<ProjectorInfoForProjectorAdjustmentFile>> ProjectorLayoutAssginChanged;
+        public event EventHandler<DataEventArgs<ProjectorInfoForProjectorAdjustmentFile>> CheckedChanged;
 
         /// <summary>
         /// コンストラクタ
@@ -36,7 +36,7 @@ namespace MultiProjectionAutoAlignment.ViewModels
 
         protected override void OnCheckedChanged()
         {
-            ProjectorLayoutAssginChanged?.Invoke(this, new DataEventArgs<ProjectorInfoForProjectorAdjustmentFile>(this));
+            CheckedChanged?.Invoke(this, new DataEventArgs<ProjectorInfoForProjectorAdjustmentFile>(this));
         }
     }
 }
