@@ -18,10 +18,9 @@ namespace MultiProjectionAutoAlignment.ViewModels
         private ImageMode? _imageMode;
         private int? _sharpness;
         /// <summary>
-        /// The field is named Enabled, but it holds a ScreenColorAdjustMode value rather than a
-        /// bool. It is exposed through the ScreenColorAdjustMode property.
+        /// Exposed through the ScreenColorAdjustMode property.
         /// </summary>
-        private ScreenColorAdjustMode? _screenColorAdjustEnabled;
+        private ScreenColorAdjustMode? _screenColorAdjustMode;
         /// <summary>
         /// The gain for each colour channel, stored whatever the adjust mode is. No range is
         /// checked here.
@@ -68,11 +67,11 @@ namespace MultiProjectionAutoAlignment.ViewModels
         {
             get
             {
-                return _screenColorAdjustEnabled;
+                return _screenColorAdjustMode;
             }
             set
             {
-                SetProperty(ref _screenColorAdjustEnabled, value);
+                SetProperty(ref _screenColorAdjustMode, value);
             }
         }
         /// <summary>
