@@ -173,16 +173,16 @@ namespace MultiProjectionAutoAlignment.ViewModels
             {
                 // Only these two camera types carry a serial number, so any other camera type can
                 // never be selected here.
-                if (camera is EdsCamera is_edsCamera)
+                if (camera is EdsCamera edsCamera)
                 {
-                    if (is_edsCamera.SerialNumber == serialNumber)
+                    if (edsCamera.SerialNumber == serialNumber)
                     {
                         SelectedCamera = camera;
                     }
                 }
-                else if (camera is FileCamera is_fileCamera)
+                else if (camera is FileCamera fileCamera)
                 {
-                    if (is_fileCamera.SerialNumber == serialNumber)
+                    if (fileCamera.SerialNumber == serialNumber)
                     {
                         SelectedCamera = camera;
                     }
