@@ -514,7 +514,7 @@ namespace MultiProjectionAutoAlignment.ViewModels
         private void OnStackProjectorCheckedChanged(object sender, DataEventArgs<ProjectorInfoForProjectorAdjustmentFile> e)
         {
             var pj = e.Value.Projector;
-            IUserCommand USER_COMMAND = pj.UserCommand;
+            IUserCommand userCommand = pj.UserCommand;
             // チェックを各プロジェクターにセット
             lock (_mutexSelectedProjectors)
             {
@@ -525,7 +525,7 @@ namespace MultiProjectionAutoAlignment.ViewModels
                     if (!e.Value.Checked) return;
                     // プロジェクターのPower状態の確認
                     // GetPowerステータス呼び出しは権限に関係ないのでNormal権限状態での問い合わせ
-                    var pw = USER_COMMAND.SendGetPowerCommand();
+                    var pw = userCommand.SendGetPowerCommand();
                     // PowerがOnでなかったら強制的にチェックを外す
                     if (pw == null || pw.Content != PowerStatus.On)
                     {
