@@ -164,7 +164,7 @@ namespace MultiProjectionAutoAlignment.Views
             , DependencyPropertyChangedEventArgs e
             )
         {
-            if (sender is FourCornerSelectionControl classInstance && true)
+            if (sender is FourCornerSelectionControl classInstance)
             {
                 if (e.OldValue is ICommand oldCommand)
                 {
@@ -204,7 +204,7 @@ namespace MultiProjectionAutoAlignment.Views
             , DependencyPropertyChangedEventArgs e
             )
         {
-            if (obj is FourCornerSelectionControl classInstance && true)
+            if (obj is FourCornerSelectionControl classInstance)
             {
                 classInstance.OnProptertyChanged(e);
             }

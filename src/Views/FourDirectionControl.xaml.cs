@@ -199,7 +199,7 @@ namespace MultiProjectionAutoAlignment.Views
             , DependencyPropertyChangedEventArgs e
             )
         {
-            if (sender is FourDirectionControl classInstance && true)
+            if (sender is FourDirectionControl classInstance)
             {
                 if (e.OldValue is ICommand oldCommand)
                 {

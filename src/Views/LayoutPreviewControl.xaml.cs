@@ -127,7 +127,7 @@ namespace MultiProjectionAutoAlignment.Views
             , DependencyPropertyChangedEventArgs e
             )
         {
-            if (obj is LayoutPreviewControl classInstance && true)
+            if (obj is LayoutPreviewControl classInstance)
             {
                 classInstance.OnProptertyChanged(e);
             }

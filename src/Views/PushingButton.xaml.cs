@@ -93,7 +93,7 @@ namespace MultiProjectionAutoAlignment.Views
             , DependencyPropertyChangedEventArgs e
             )
         {
-            if (sender is PushingButton classInstance && true)
+            if (sender is PushingButton classInstance)
             {
                 if (e.OldValue is ICommand oldCommand)
                 {
