@@ -103,7 +103,7 @@ namespace MultiProjectionAutoAlignment.Views
 
     private static void OnTextPropertyChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
     {
-      if ((sender as DoubleNumericUpDownControl) is DoubleNumericUpDownControl parent)
+      if (sender is DoubleNumericUpDownControl parent)
       {
         // Setting the inner TextBox raises TextChanged, which keeps tmpText equal to what is
         // shown. A null Text shows as empty.
@@ -190,7 +190,7 @@ namespace MultiProjectionAutoAlignment.Views
       // double.TryParse uses the current culture; the patterns above let only a decimal point
       // through.
       bool result = double.TryParse(value, out double parsed);
-      return result ? (double?)parsed : (double?)null;
+      return result ? parsed : null;
     }
 
     /// <summary>
@@ -203,10 +203,10 @@ namespace MultiProjectionAutoAlignment.Views
         // Commits the typed text first. If it does not parse, Text keeps the raw typed text and
         // EnterCommand is not run.
         Text = tmpText;
-        var textBox = TryParseText(this.Text);
-        if (textBox == null) return;
+        var value = TryParseText(this.Text);
+        if (value == null) return;
         // Clamps to [MinValue, MaxValue]. Typing 50 with MaxValue 20 shows 20.
-        var result = this.MaxValue is double max && textBox > max ? max : (double?)textBox;
+        var result = this.MaxValue is double max && value > max ? max : value;
         result = this.MinValue is double min && result < min ? min : result;
         this.Text = result.ToString();
         // Runs only after a valid, clamped value has been written to Text.
