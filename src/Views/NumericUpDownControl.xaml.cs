@@ -159,15 +159,15 @@ namespace MultiProjectionAutoAlignment.Views
         private void OnUpButtonClick(object sender, RoutedEventArgs e)
         {
             // Unparsable text makes the button do nothing rather than reset the value.
-            int? _text = TryParseText(Text);
-            if (_text == null)
+            int? value = TryParseText(Text);
+            if (value == null)
             {
                 return;
             }
 
             // At or above MaxValue nothing changes. A value already above the maximum is left as
             // is, not clamped. Example: with MaxValue 10, "9" becomes "10", and "10" stays "10".
-            if (MaxValue <= _text)
+            if (MaxValue <= value)
             {
                 return;
             }
@@ -175,7 +175,7 @@ namespace MultiProjectionAutoAlignment.Views
             {
                 // Setting Text runs OnTextPropertyChanged, which updates the text box, and the
                 // two-way binding passes the value on.
-                Text = (_text + 1).ToString();
+                Text = (value + 1).ToString();
             }
         }
 
@@ -186,21 +186,21 @@ namespace MultiProjectionAutoAlignment.Views
         /// <param name="e">イベント引数</param>
         private void OnDownButtonClick(object sender, RoutedEventArgs e)
         {
-            int? _text = TryParseText(Text);
-            if (_text == null)
+            int? value = TryParseText(Text);
+            if (value == null)
             {
                 return;
             }
 
             // At or below MinValue nothing changes. Example: with MinValue 0, "1" becomes "0", and
             // "0" stays "0".
-            if (_text <= MinValue)
+            if (value <= MinValue)
             {
                 return;
             }
             else
             {
-                Text = (_text - 1).ToString();
+                Text = (value - 1).ToString();
             }
         }
 
@@ -217,27 +217,27 @@ namespace MultiProjectionAutoAlignment.Views
             }
 
             // Surrounding spaces are ignored, so " 12 " parses as 12.
-            string _str = str.Trim();
+            string value = str.Trim();
 
-            if (string.IsNullOrEmpty(_str))
+            if (string.IsNullOrEmpty(value))
             {
                 return null;
             }
 
             // Rejects more than 6 digits, decimals and inner spaces, e.g. "1234567" or "1.5".
             // Anything that matches fits in an int.
-            if (!System.Text.RegularExpressions.Regex.IsMatch(_str, numericPattern))
+            if (!System.Text.RegularExpressions.Regex.IsMatch(value, numericPattern))
             {
                 return null;
             }
 
-            int _value;
-            if (!int.TryParse(_str, out _value))
+            int parsed;
+            if (!int.TryParse(value, out parsed))
             {
                 return null;
             }
 
-            return _value;
+            return parsed;
         }
     }
 }
