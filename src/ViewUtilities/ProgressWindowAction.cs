@@ -70,11 +70,11 @@ namespace MultiProjectionAutoAlignment.ViewUtilities
         /// 処理進捗状況を表示するウィンドウを表示します。
         /// </summary>
         /// <param name="owner">親View</param>
-        /// <param name="msg">表示情報</param>
-        private void ShowProgressWindow(Window owner, ProgressWindowParameter msg)
+        /// <param name="parameter">表示情報</param>
+        private void ShowProgressWindow(Window owner, ProgressWindowParameter parameter)
         {
             // ViewModel生成
-            var viewModel = new ProgressWindowViewModel(msg.Message, msg.Progress, msg.CancellationTokenSource);
+            var viewModel = new ProgressWindowViewModel(parameter.Message, parameter.Progress, parameter.CancellationTokenSource);
 
             // View生成・表示
             var view = new ProgressWindow
@@ -84,7 +84,7 @@ namespace MultiProjectionAutoAlignment.ViewUtilities
             };
             // The continuation is attached before ShowDialog, because ShowDialog blocks until the
             // window closes. It runs whether the task succeeds, faults or is cancelled.
-            msg.Task.ContinueWith(t =>
+            parameter.Task.ContinueWith(t =>
             {
                 // The continuation runs on a pool thread, so Close has to be marshalled to the
                 // window's dispatcher.

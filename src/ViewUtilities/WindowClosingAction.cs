@@ -60,15 +60,15 @@ namespace MultiProjectionAutoAlignment.ViewUtilities
         {
             if (parameter is CancelEventArgs eventArgs)
             {
-                Window stateObject = this.AssociatedObject as Window;
-                if (stateObject != null)
+                Window window = this.AssociatedObject as Window;
+                if (window != null)
                 {
                     // ウィンドウを終了する設定で、“OK”を選択している場合はダイアログを表示しない。
-                    if (stateObject.DialogResult != null)
+                    if (window.DialogResult != null)
                     {
                         // A window that closes with DialogResult true closes without a question. A
                         // null or false result still falls through to the inquiry.
-                        if ((bool)stateObject.DialogResult)
+                        if ((bool)window.DialogResult)
                         {
                             return;
                         }
@@ -84,7 +84,7 @@ namespace MultiProjectionAutoAlignment.ViewUtilities
 
                     // ダイアログを表示し、
                     MessageBoxResult result = MessageBox.Show(
-                        stateObject,
+                        window,
                         this.Message,
                         this.Caption,
                         MessageBoxButton.OKCancel);
