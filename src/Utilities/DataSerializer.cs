@@ -20,20 +20,20 @@ namespace MultiProjectionAutoAlignment.Utilities
 
             // The buffer is exactly the unmanaged size of T, so T must have a layout Marshal can
             // size.
-            byte[] binmm = new byte[Marshal.SizeOf(typeof(T))];
+            byte[] buffer = new byte[Marshal.SizeOf(typeof(T))];
             // Pinning keeps the GC from moving the array while its address is in use.
-            var handler = GCHandle.Alloc(binmm, GCHandleType.Pinned);
+            var handle = GCHandle.Alloc(buffer, GCHandleType.Pinned);
 
             try
             {
-                Marshal.StructureToPtr(data, handler.AddrOfPinnedObject(), true);
+                Marshal.StructureToPtr(data, handle.AddrOfPinnedObject(), true);
 
-                return binmm;
+                return buffer;
             }
             finally
             {
                 // The pin is freed in finally so it is released even when marshaling throws.
-                handler.Free();
+                handle.Free();
             }
         }
 
@@ -49,15 +49,15 @@ namespace MultiProjectionAutoAlignment.Utilities
             // A longer packet is accepted, and only its first SizeOf(T) bytes are read.
             if (packet.Length < Marshal.SizeOf(typeof(T))) { throw new ArgumentOutOfRangeException(nameof(packet)); }
 
-            GCHandle handler = GCHandle.Alloc(packet, GCHandleType.Pinned);
+            GCHandle handle = GCHandle.Alloc(packet, GCHandleType.Pinned);
 
             try
             {
-                return Marshal.PtrToStructure<T>(handler.AddrOfPinnedObject());
+                return Marshal.PtrToStructure<T>(handle.AddrOfPinnedObject());
             }
             finally
             {
-                handler.Free();
+                handle.Free();
             }
         }
     }
