@@ -15,19 +15,19 @@ namespace MultiProjectionAutoAlignment.Utilities
             // PerspectiveTransform内で要素を 破壊的変更 する（内部C++ポインタを直接アクセスして点の座標を上書きする）ので
             // IEnumerable<T>は使えない。
             // そのため一時的に List<T> に変換して処理する。
-            var backup = new List<Point2d>(points.Count());
-            // The results are written into backup through the OutputArray, so backup must stay a
+            var output = new List<Point2d>(points.Count());
+            // The results are written into output through the OutputArray, so output must stay a
             // List for the native call to fill.
             using (InputArray inArr = InputArray.Create(points))
-            using (OutputArray outArr = OutputArray.Create(backup))
+            using (OutputArray outArr = OutputArray.Create(output))
             using (InputArray inHomog = InputArray.Create(homography))
             {
                 Cv2.PerspectiveTransform(inArr, outArr, inHomog);
             }
 
-            // The points are read after the using block has disposed the arrays, when backup holds
+            // The points are read after the using block has disposed the arrays, when output holds
             // the transformed coordinates.
-            return backup.ToArray();
+            return output.ToArray();
         }
 
         // Point2fの場合
@@ -36,16 +36,16 @@ namespace MultiProjectionAutoAlignment.Utilities
             // PerspectiveTransform内で要素を 破壊的変更 する（内部C++ポインタを直接アクセスして点の座標を上書きする）ので
             // IEnumerable<T>は使えない。
             // そのため一時的に List<T> に変換して処理する。
-            var backup = new List<Point2f>(points.Count());
+            var output = new List<Point2f>(points.Count());
             // This is the same flow as the Point2d overload, for single-precision points.
             using (InputArray inArr = InputArray.Create(points))
-            using (OutputArray outArr = OutputArray.Create(backup))
+            using (OutputArray outArr = OutputArray.Create(output))
             using (InputArray inHomog = InputArray.Create(homography))
             {
                 Cv2.PerspectiveTransform(inArr, outArr, inHomog);
             }
 
-            return backup.ToArray();
+            return output.ToArray();
         }
 
         /// <summary>
