@@ -107,8 +107,7 @@ namespace MultiProjectionAutoAlignment.Utilities
             var serializer = new DataContractJsonSerializer(typeof(T));
             try
             {
-                var instance = (T)serializer.ReadObject(stream);
-                return instance;
+                return (T)serializer.ReadObject(stream);
             }
             catch (SerializationException)
             {
