@@ -70,11 +70,11 @@ namespace MultiProjectionAutoAlignment.Languages
         /// Every property below reads through this method, so a derived class can override it to
         /// supply texts without WPF resources. Such a class can then be installed with SetInstance.
         /// </summary>
-        protected virtual string FindResource(string landId)
+        protected virtual string FindResource(string key)
         {
             // Application.FindResource throws for a key that no dictionary defines. It returns
             // null here when no application is running or when the resource is not a string.
-            return Application.Current?.FindResource(landId) as string;
+            return Application.Current?.FindResource(key) as string;
         }
 
         #region 共通

@@ -51,10 +51,10 @@ namespace MultiProjectionAutoAlignment.Tests.Support
                 .Where(e => e.Attribute(XamlNamespace + "Key") != null)
                 .ToDictionary(e => e.Attribute(XamlNamespace + "Key").Value, e => e.Value);
 
-        protected override string FindResource(string landId)
+        protected override string FindResource(string key)
         {
-            if (Texts is null) return landId;
-            return Texts.TryGetValue(landId, out var text) ? text : null;
+            if (Texts is null) return key;
+            return Texts.TryGetValue(key, out var text) ? text : null;
         }
     }
 }
