@@ -118,9 +118,9 @@ namespace MultiProjectionAutoAlignment
                 message.Append(autoAlignmentException.Message);
                 // Inner failures from several projectors are listed one per line under the main
                 // message. Drawing failures get their own address prefix.
-                if (autoAlignmentException.InnerException is AggregateException aggregateException1)
+                if (autoAlignmentException.InnerException is AggregateException innerAggregateException)
                 {
-                    foreach (var item in aggregateException1.InnerExceptions)
+                    foreach (var item in innerAggregateException.InnerExceptions)
                     {
                         message.Append("\n");
                         if (item is DrawPatternException drawPatternException
