@@ -59,8 +59,7 @@ namespace MultiProjectionAutoAlignment.ViewUtilities
                         , parameter);
                 // Equals compares boxed enum values, so the result is true only for the same type
                 // and the same value.
-                bool result = value.Equals(convertFrom);
-                return result;
+                return value.Equals(convertFrom);
             }
             // フォーマットエラー
             catch (FormatException)
