@@ -152,10 +152,10 @@ namespace MultiProjectionAutoAlignment.Utilities
 
             // The operators copy the left operand and leave both inputs unchanged, unlike Add and
             // Subtract, which modify this instance.
-            var v3 = new Rational(v1);
-            v3.Add(v2);
+            var result = new Rational(v1);
+            result.Add(v2);
 
-            return v3;
+            return result;
         }
 
         /// <summary>
@@ -169,10 +169,10 @@ namespace MultiProjectionAutoAlignment.Utilities
             if (v1 is null) { throw new ArgumentNullException(nameof(v1)); }
             if (v2 is null) { throw new ArgumentNullException(nameof(v2)); }
 
-            var v3 = new Rational(v1);
-            v3.Subtract(v2);
+            var result = new Rational(v1);
+            result.Subtract(v2);
 
-            return v3;
+            return result;
         }
 
         /// <summary>
